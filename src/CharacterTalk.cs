@@ -1,4 +1,3 @@
-using Mopsicus.InfiniteScroll;
 
 using System.Collections;
 using System.Collections.Generic;

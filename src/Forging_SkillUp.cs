@@ -127,7 +127,7 @@ public class Forging_SkillUp : MonoBehaviour
             // The elapsed interval is folded into one recovery period, so a 90-second interval
             // with a 60-second period shows 30 seconds.
             var _tempcoutdown = Utility.GetTimerInterval(CONST.SPTIMEKEY) % preSPRecoverTime;
-            if (_tempcoutdown > 0 && MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.skill_point <= maxSkillPoint)
+            if (_tempcoutdown > 0 && MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.skill_point < maxSkillPoint)
             {
                 MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.skill_point_countdown = Utility.LoadInt(Utility.GetTimerInterval(CONST.SPTIMEKEY));
 

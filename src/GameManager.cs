@@ -1370,14 +1370,11 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 			GetServerTime();
 
 			if (GameAPI.Instance.GetLogin() != null && Utility.StringCheck(GameAPI.Instance.GetLogin().uid)
-				&& GameAPI.Instance.GetPlayer_Me() != null && GameAPI.Instance.GetPlayer_Me().user_data != null)
+				&& GameAPI.Instance.GetPlayer_Me() != null && GameAPI.Instance.GetPlayer_Me().user_data != null
+				// With stamina already at or above the cap there is nothing to rebuild, and
+				// onApRefresh is skipped; the platform re-auth below still runs.
+				&& GameAPI.Instance.GetPlayer_Me().user_data.ap < GameAPI.Instance.GetPlayer_Me().user_data.ap_max)
 			{
-                // With stamina already at or above the cap there is nothing to rebuild.
-                // onApRefresh is skipped in that case.
-                if (GameAPI.Instance.GetPlayer_Me().user_data.ap >= GameAPI.Instance.GetPlayer_Me().user_data.ap_max)
-                {
-					return;
-				}
 				long now = ServerTime;
 				long apWaitTime = GameAPI.Instance.GetPlayer_Me().user_data.ap_full_timestamp - now;
 				
@@ -2118,7 +2115,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 							// An expiry of 0 means no travel shop is open.
 							if (GameAPI.Instance.GetPlayer_Shop_Info().shop_mystic_expired_at == 0 || timeLeftInfo.timeOut)
 							{
-								PanelManager.Instance.ShowToastMessage("041000126", 1.5f);
+								PanelManager.Instance.ShowToastMessage(Localization.GetString("041000126"), 1.5f);
 							}
 							else
 							{

@@ -106,7 +106,7 @@ public class Member_Top : GamePanel
 
     void SetGuildGold() 
     {
-        Player player = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me();
+        APIClass.Player_Me player = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me();
         if (player != null) RefreshGuildCoin(player.user_data.guild_gold);
     }
 
@@ -150,7 +150,7 @@ public class Member_Top : GamePanel
 
     public override void Out(UnityAction action = null)
     {
-        float alpha = 0f;
+        float alpha = 1f;
         DOTween.To(() => alpha, x => alpha = x, 0f, 0.25f).OnUpdate(() =>
         {
             Utility.SetAlpha(TitleFrame_obj.transform, alpha);
@@ -258,7 +258,7 @@ public class Member_Top : GamePanel
 
         if (reChargeTime_Text != null)
         {
-            Player player = GameAPI.Instance.GetPlayer_Me();
+            APIClass.Player_Me player = GameAPI.Instance.GetPlayer_Me();
             reChargeTime_Text.transform.parent.gameObject.SetActive(player != null && player.user_data.ap < player.user_data.ap_max);
         }
     }

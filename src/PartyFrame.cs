@@ -11,7 +11,6 @@ using MasterClass;
 
 using ElneRo;
 
-using RogueUtility.Extensions;
 
 /// <summary>
 /// A party-list card for one character: owned cards show stars, level, power and party state, while
@@ -412,10 +411,12 @@ public class PartyFrame : MonoBehaviourExtend , IReset
             {
                 if (gotPage_Obj.activeSelf)
                 {
-                    // Opened from Party, an owned card skips the inline detail frame; the info
-                    // panel opens below.
+                    // Opened from Party, an owned card skips the inline detail frame and opens the
+                    // info panel.
                     if(fromPanel == ENUM.GamePanelType.Party)
                     { 
+                        MonoBehaviourSingleton<PanelManager>.Instance.SetPanelInfo(ENUM.GamePanelType.PartyUnitInfo, ENUM.PanelType.Main, m_ID);
+                        MonoBehaviourSingleton<PanelManager>.Instance.ShowPanel(ENUM.GamePanelType.PartyUnitInfo, 0f);
                     }
                     else
                     {
@@ -440,14 +441,6 @@ public class PartyFrame : MonoBehaviourExtend , IReset
                         MonoBehaviourSingleton<PanelManager>.Instance.SetPanelInfo(ENUM.GamePanelType.PartyUnitInfo, ENUM.PanelType.Main, m_ID);
                         MonoBehaviourSingleton<PanelManager>.Instance.ShowPanel(ENUM.GamePanelType.PartyUnitInfo, 0f);
                     }
-                }
-
-                // This also runs after the unowned branch, so from Party an unowned card opens the
-                // info panel as well as merging or opening it above.
-                if(fromPanel == ENUM.GamePanelType.Party)
-                { 
-                    MonoBehaviourSingleton<PanelManager>.Instance.SetPanelInfo(ENUM.GamePanelType.PartyUnitInfo, ENUM.PanelType.Main, m_ID);
-                    MonoBehaviourSingleton<PanelManager>.Instance.ShowPanel(ENUM.GamePanelType.PartyUnitInfo, 0f);
                 }
             }
             else if (go == use_Obj)

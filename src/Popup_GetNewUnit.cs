@@ -191,9 +191,9 @@ public class Popup_GetNewUnit : GamePanel {
     }
 
     void NormalUnitMoveInAnimation() {
-        // One alpha variable is shared by both fades; each tween starts from wherever the other
-        // left it.
+        // Each fade has its own alpha, so the talent badge fades in from 0 after the name.
         float alpha = 0;
+        float talentAlpha = 0;
         unitMoveInSequence = DOTween.Sequence();
 
         // Timeline: drop for 2s, wait 0.5s, snap in at 0.1s, then shake, frames and name together,
@@ -214,7 +214,7 @@ public class Popup_GetNewUnit : GamePanel {
         ).Join(name_obj.DOAnchorPosX(0f, 0.25f).SetEase(Ease.OutQuint)
         ).Join(DOTween.To(() => alpha, x => alpha = x, 1f, 0.5f).SetEase(Ease.OutBack).OnUpdate(() => { name_obj.transform.SetAlpha(alpha); })
         ).Append(talent_image.transform.DOScale(new Vector3(0.7f, 0.7f, 1f), 0.25f).SetEase(Ease.InExpo)
-        ).Join(DOTween.To(() => alpha, x => alpha = x, 1f, 0.5f).SetEase(Ease.OutBack).OnUpdate(() => { talent_image.transform.SetAlpha(alpha); })
+        ).Join(DOTween.To(() => talentAlpha, x => talentAlpha = x, 1f, 0.5f).SetEase(Ease.OutBack).OnUpdate(() => { talent_image.transform.SetAlpha(talentAlpha); })
         ).InsertCallback(3.3f, () => {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("char_get_sound");
         }).AppendCallback(() => {

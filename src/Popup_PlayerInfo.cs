@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Map;
-using TableTool;
 using DG.Tweening;
 
 using ElneRo;

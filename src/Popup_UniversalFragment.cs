@@ -141,7 +141,7 @@ public class Popup_UniversalFragment : GamePanel
         {
             // Refreshes the star-up panel so it shows the new fragment counts before closing.
             main.charStarUp.SetFragmentInfo();
-            GamePanelManager.Instance.ClosePopup(ENUM.PopPanelType.UniversalExchange);
+            GamePanelManager.Instance.ClosePopup(ENUM.PopPanelType.UniversalFragment);
         }
     }
 

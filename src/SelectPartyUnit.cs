@@ -52,10 +52,8 @@ public class SelectPartyUnit : ISelectUnitType {
 
     public override void RegisterBtnEvent() {
         EventListener.Get(view.close_btn).onClick = this.OnClick;
-        // Arrow buttons use += while the close button uses =, so repeated registration adds extra
-        // arrow handlers.
-        EventListener.Get(view.left_btn).onClick += this.OnClick;
-        EventListener.Get(view.right_btn).onClick += this.OnClick;
+        EventListener.Get(view.left_btn).onClick = this.OnClick;
+        EventListener.Get(view.right_btn).onClick = this.OnClick;
         MonoBehaviourSingleton<GameManager>.Instance.onBack = this.OnBack;
     }
 

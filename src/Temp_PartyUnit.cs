@@ -1,5 +1,4 @@
 using ElneRo;
-using TableTool;
 using ENUM;
 
 /// <summary>

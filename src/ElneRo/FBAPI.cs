@@ -210,10 +210,9 @@ namespace ElneRo
 				m_LoginInfo.userID = Utility.LoadString (answer ["user_id"], string.Empty); ;
 				m_LoginInfo.accessToken = Utility.LoadString (answer ["access_token"], string.Empty); ;
 				m_LoginInfo.expiration = Utility.LoadLong (answer ["expiration_timestamp"], 0L); ;
-				// These direct casts throw if the decoded JSON holds the permissions as something
-				// other than string[].
-				m_LoginInfo.grantedPermissions = (string[])answer ["granted_permissions"];
-				m_LoginInfo.declinedPermissions = (string[])answer ["declined_permissions"];
+				// MiniJSON decodes the permission lists as ArrayLists.
+				m_LoginInfo.grantedPermissions = (string[])((ArrayList)answer ["granted_permissions"]).ToArray (typeof(string));
+				m_LoginInfo.declinedPermissions = (string[])((ArrayList)answer ["declined_permissions"]).ToArray (typeof(string));
 
 				// The access token is saved encrypted so HasAccessToken can report it on the next
 				// launch.
@@ -478,7 +477,7 @@ namespace ElneRo
 			} else if (Utility.StringCheck (result.RawResult)) {
 				var answer = (Hashtable)MiniJSON.jsonDecode (result.RawResult);
 				m_AppRequestInfo.requestID = answer.ContainsKey("request") ? Utility.LoadString (answer ["request"], string.Empty) : string.Empty;
-				m_AppRequestInfo.toID = answer.ContainsKey("to") ? (string[]) answer ["to"] : new string[0];
+				m_AppRequestInfo.toID = answer.ContainsKey("to") ? (string[])((ArrayList)answer ["to"]).ToArray (typeof(string)) : new string[0];
 				CallAction (pack, true, userData);
 			} else {
 				m_AppRequestInfo.error = "Unknown Error";
@@ -507,8 +506,8 @@ namespace ElneRo
 		ListenPack createListenPack (OnCallback callback, CallbackType type, object userData)
 		{
 			ListenPack pack = new ListenPack ();
+			pack.packID = (int)type;
 			if (GetListenPack (type) == null) {
-				pack.packID = (int)type;
 				pack.callback = callback;
 
 				pack.userData = userData;

@@ -125,8 +125,8 @@ namespace ElneRo
 		ListenPack createListenPack (OnCallback callback, CallbackType type, object userData)
 		{
 			ListenPack pack = new ListenPack ();
+			pack.packID = (int)type;
 			if (GetListenPack (type) == null) {
-				pack.packID = (int)type;
 				pack.callback = callback;
 
 				pack.userData = userData;

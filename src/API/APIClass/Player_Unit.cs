@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace APIClass
+{
+	/// <summary>
+	/// Answer of Player_Unit: the owned units keyed by unit id.
+	/// </summary>
+	public class Player_Unit
+	{
+		public Dictionary<string, Unit_Data> unit_data;
+
+		public class Unit_Data
+		{
+			public int lv;
+			public int star_lv;
+			public int quality_lv;
+			public int power;
+			public int favorite_lv;
+		}
+	}
+}

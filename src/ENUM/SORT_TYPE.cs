@@ -1,0 +1,12 @@
+namespace ENUM
+{
+	/// <summary>
+	/// Order of the unit lists, saved as an int in ObscuredPrefs "SortType" (1 by default).
+	/// </summary>
+	public enum SORT_TYPE
+	{
+		Level = 1,
+		Star = 2,
+		Power = 3
+	}
+}

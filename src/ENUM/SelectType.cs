@@ -1,0 +1,13 @@
+namespace ENUM
+{
+	/// <summary>
+	/// What the NewSelectUnit pop-up picks a unit for.
+	/// </summary>
+	public enum SelectType
+	{
+		Leader,
+		Explore,
+		SPParty,
+		Unit
+	}
+}

@@ -1,0 +1,113 @@
+// Stand-in for the Unity engine's Time, Input and Random: simulated time, host-driven input, a seeded generator.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>Simulated time: it advances only with EngineHost.Frame.</summary>
+    public static class Time
+    {
+        internal static double s_Time;
+        internal static double s_UnscaledTime;
+        private static float s_DeltaTime;
+        private static float s_UnscaledDeltaTime;
+        private static int s_FrameCount;
+        private static float s_TimeScale = 1f;
+
+        public static float time { get { return (float)s_Time; } }
+        public static float deltaTime { get { return s_DeltaTime; } }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
+        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
+        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
+        public static int frameCount { get { return s_FrameCount; } }
+        public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
+
+        internal static void Advance(float dt)
+        {
+            s_FrameCount++;
+            s_UnscaledDeltaTime = dt;
+            s_DeltaTime = dt * s_TimeScale;
+            s_UnscaledTime += dt;
+            s_Time += s_DeltaTime;
+        }
+
+        internal static void ResetAll()
+        {
+            s_Time = s_UnscaledTime = 0;
+            s_DeltaTime = s_UnscaledDeltaTime = 0f;
+            s_FrameCount = 0;
+            s_TimeScale = 1f;
+        }
+    }
+
+    /// <summary>Key codes (Unity's values).</summary>
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+    }
+
+    /// <summary>Input as the host gives it: EngineHost.PressKey makes GetKeyDown true for one frame.</summary>
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> s_DownKeys = new HashSet<KeyCode>();
+        private static readonly HashSet<int> s_PendingButtons = new HashSet<int>();
+        private static readonly HashSet<int> s_DownButtons = new HashSet<int>();
+        internal static Vector3 s_MousePosition;
+
+        public static bool GetKeyDown(KeyCode key) { return s_DownKeys.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return s_DownButtons.Contains(button); }
+        public static Vector3 mousePosition { get { return s_MousePosition; } }
+
+        internal static void PressKey(KeyCode key) { s_PendingKeys.Add(key); }
+        internal static void PressMouse(int button, Vector3 position) { s_PendingButtons.Add(button); s_MousePosition = position; }
+
+        /// <summary>Frame start: what was pressed since the last frame is "down" during this one.</summary>
+        internal static void BeginFrame()
+        {
+            s_DownKeys.UnionWith(s_PendingKeys);
+            s_PendingKeys.Clear();
+            s_DownButtons.UnionWith(s_PendingButtons);
+            s_PendingButtons.Clear();
+        }
+
+        internal static void EndFrame()
+        {
+            s_DownKeys.Clear();
+            s_DownButtons.Clear();
+        }
+
+        internal static void ResetAll()
+        {
+            s_PendingKeys.Clear();
+            s_PendingButtons.Clear();
+            EndFrame();
+            s_MousePosition = Vector3.zero;
+        }
+    }
+
+    /// <summary>Random numbers; EngineHost.Reset reseeds, so runs repeat.</summary>
+    public static class Random
+    {
+        private const int DefaultSeed = 12345;
+        private static System.Random s_Random = new System.Random(DefaultSeed);
+
+        public static void InitState(int seed) { s_Random = new System.Random(seed); }
+        /// <summary>An int in [minInclusive, maxExclusive); minInclusive when the range is empty.</summary>
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            return maxExclusive <= minInclusive ? minInclusive : s_Random.Next(minInclusive, maxExclusive);
+        }
+        /// <summary>A float in [minInclusive, maxInclusive].</summary>
+        public static float Range(float minInclusive, float maxInclusive)
+        {
+            return minInclusive + (float)s_Random.NextDouble() * (maxInclusive - minInclusive);
+        }
+        public static float value { get { return (float)s_Random.NextDouble(); } }
+
+        internal static void ResetAll() { InitState(DefaultSeed); }
+    }
+}
