@@ -37,6 +37,11 @@ namespace Example
             lengths["Forging_SkillUp.skills_btn"] = 4;        // one button per skill id of the character
             lengths["Popup_Options.buttons_obj"] = 7;         // indexes 0..6
             lengths["Popup_GachaInfo.tab_Objs"] = Enum.GetValues(typeof(ENUM.GACHA_TAB_TYPE)).Length;
+            EngineHost.FieldParents["SelectUnitView.unitOneSlot_obj"] = "unitRoot_obj"; // the row template sits in the list root
+            EngineHost.FieldParents["Member_Top.reChargeTime_Text"] = "ReChargeTime_Box"; // the countdown has its own box, hidden at full stamina
+            EngineHost.FieldScripts["Popup_Setting.exchangeCode_obj"] = "ExchangeCode"; // the redeem section carries its script
+            EngineHost.FieldParents["Popup_CaveFinish.itemLayoutObj"] = "itemSnap"; // the page template sits in the snap's pages
+            EngineHost.InactiveFields.Add("Popup_CaveFinish.itemLayoutObj");           // a hidden template, not a page
         }
 
         /// <summary>
@@ -324,7 +329,7 @@ namespace Example
 
         /// <summary>
         /// An argument whose type the receiver does not declare: "quoted" text, true/false, an int, "1,2,3"
-        /// (int[]), "EnumType.Member" (an enum of the game), "Type:{json}" (an object of a game type),
+        /// (int[]), ["a","b"] (string[]), "EnumType.Member" (an enum of the game), "Type:{json}" (an object of a game type),
         /// "@Getter.member.key" (GameAPI data: the GetGetter() answer, then fields, dictionary keys or
         /// list indexes), else the text itself.
         /// </summary>
@@ -340,6 +345,7 @@ namespace Example
                 return token.Split(',').Select(p => int.Parse(p.Trim(), CultureInfo.InvariantCulture)).ToArray();
             }
             if (token.StartsWith("@")) return ReadApiPath(token.Substring(1));
+            if (token.StartsWith("[\"")) return JsonConvert.DeserializeObject<string[]>(token);
             return ParseGameObject(token) ?? ParseGameEnum(token) ?? token;
         }
 

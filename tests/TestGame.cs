@@ -18,15 +18,13 @@ namespace Game.Tests
     {
         private static GameServer.Server s_Server;
 
-        /// <summary>Starts the server once and points the game and a new data folder at it.</summary>
+        /// <summary>Starts a new server (no players yet) and points the game and a new data folder at it.</summary>
         public static void NewData()
         {
-            if (s_Server == null)
-            {
-                s_Server = new GameServer.Server("http://127.0.0.1:0/");
-                s_Server.Start();
-                Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_Server.BaseUrl);
-            }
+            if (s_Server != null) s_Server.Stop();
+            s_Server = new GameServer.Server("http://127.0.0.1:0/");
+            s_Server.Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_Server.BaseUrl);
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         }

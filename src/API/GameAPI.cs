@@ -20,7 +20,7 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 {
 	public delegate void OnCallback(bool isSuccess, int errorCode, object userData);
 	public delegate void OnNotificationCallback(string json);
-	public delegate void OnErrorCallback(int errorCode, UnityAction retryAction, object userData);
+	public delegate void OnErrorCallback(int errorCode, UnityAction action, object userData);
 
 	/// <summary>
 	/// Secrets of the local save file (GameManager hashes them into the AES key and IV).
@@ -36,8 +36,9 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 	public OnNotificationCallback onNotification;
 
 	/// <summary>
-	/// Receives the failures of the calls that asked for it; retryAction sends the same request
-	/// again.
+	/// Receives the failures of the calls that asked for it. The action is the caller's follow-up
+	/// (none here: the callback has already heard of the failure); the RetryApi dialog re-sends the
+	/// request through PanelManager.SetRetryAction.
 	/// </summary>
 	public OnErrorCallback onError;
 
@@ -100,11 +101,11 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 	#region settings
 
 	/// <summary>
-	/// Drops the answers, the session and the chosen server before a restart.
+	/// Drops the pending calls, the session and the chosen server before a restart. The answers
+	/// stay until asked again: GameManager reads the server time and the player every frame.
 	/// </summary>
 	public void Clear()
 	{
-		m_Results.Clear();
 		m_BatchCalls.Clear();
 		m_IsBatching = false;
 		m_Session = string.Empty;
@@ -218,13 +219,14 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 		Send(calls, true);
 	}
 
-	private Call Request(string method, Dictionary<string, object> parameters, Type resultType, OnCallback callback, bool showError, object userData)
+	private Call Request(string method, Dictionary<string, object> parameters, Type resultType, OnCallback callback, bool showError, object userData, Action<object> keep = null)
 	{
 		Call call = new Call();
 		call.method = method;
 		call.parameters = parameters ?? new Dictionary<string, object>();
 		call.resultType = resultType;
-		call.keep = result => m_Results[method] = result;
+		// Given here, not set on the returned call: the answer may already be in when Request returns.
+		call.keep = keep ?? (result => m_Results[method] = result);
 		call.callback = callback;
 		call.showError = showError;
 		call.userData = userData;
@@ -449,7 +451,9 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 			UnityAction retry = () => Send(calls, isBatch);
 			// The RetryApi dialog re-sends the failed request through the panel manager.
 			PanelManager.Instance.SetRetryAction(retry);
-			onError(errorCode, retry, errorCall.userData);
+			// Not the retry as the action: a hint dialog runs its action when closed, so a refused
+			// request (a wrong redeem code) would be sent again and fail again without end.
+			onError(errorCode, null, errorCall.userData);
 		}
 	}
 
@@ -591,8 +595,7 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 	/// </summary>
 	public void Player_Unit_Merge_Fragment(int unitId, OnCallback callback = null, bool showError = false, object userData = null)
 	{
-		Call call = Request("Player_Unit_Merge_Fragment", Params("unitId", unitId), typeof(APIClass.Player_Unit), callback, showError, userData);
-		call.keep = result => AddUnits((APIClass.Player_Unit)result);
+		Request("Player_Unit_Merge_Fragment", Params("unitId", unitId), typeof(APIClass.Player_Unit), callback, showError, userData, result => AddUnits((APIClass.Player_Unit)result));
 	}
 
 	private void AddUnits(APIClass.Player_Unit answer)

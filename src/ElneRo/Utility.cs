@@ -199,8 +199,8 @@ namespace ElneRo
 		}
 
 		/// <summary>
-		/// Seconds since the named timer started (its start is kept in ObscuredPrefs as Unix
-		/// seconds); 0 when the timer was never started.
+		/// Seconds (with their fraction) since the named timer started (its start is kept in
+		/// ObscuredPrefs as Unix seconds); 0 when the timer was never started.
 		/// </summary>
 		public static float GetTimerInterval(string timerKey)
 		{
@@ -208,7 +208,7 @@ namespace ElneRo
 			{
 				return 0f;
 			}
-			return Math.Max(0L, GetUtcTimestamp() - ObscuredPrefs.GetLong(timerKey, 0L));
+			return Math.Max(0L, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - ObscuredPrefs.GetLong(timerKey, 0L) * 1000L) / 1000f;
 		}
 
 		public static TimeSpan GetCountdownTimeSpan(float seconds)

@@ -95,8 +95,13 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
 		StartCoroutine(LoadSpine(target, onDone));
 	}
 
+	/// <summary>
+	/// A Spine comes a frame after a texture asked for at the same time (its skeleton data, then
+	/// its atlas), so a screen that waits for its textures is shown by then.
+	/// </summary>
 	private IEnumerator LoadSpine(SkeletonGraphic target, UnityAction onDone)
 	{
+		yield return null;
 		yield return null;
 		if (target != null)
 		{

@@ -34,6 +34,10 @@ public class APItem_OneSlot : MonoBehaviour
     /// </summary>
     public void SetAPItemInfo(string itemId, int useCount)
     {
+        if (m_Icon_Image == null)
+        {
+            Initialize();   // a slot whose script came with its prefab was never initialized
+        }
         m_ItemId = itemId;
         m_UseCount = useCount;
         Dictionary<string, MasterClass.Item_Data> itemData = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Item_Data>>(ENUM.MasterData.item_data);

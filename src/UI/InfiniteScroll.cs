@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// Paging carousel that wraps around: child 0 is the content, whose children are the recycled
 /// page objects (previous, visible, next). Each page is named after the page index it shows and is
-/// filled through the page callback; dragging sideways turns the page.
+/// filled through the page callback; dragging sideways or the arrows beside it turn the page.
 /// </summary>
 public class InfiniteScroll : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
@@ -56,6 +56,21 @@ public class InfiniteScroll : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         m_PageCount = Mathf.Max(1, pageCount);
         m_NowPage = Wrap(startPage);
         FillAllPages();
+        AddArrow("left_btn", -1);
+        AddArrow("right_btn", 1);
+    }
+
+    /// <summary>
+    /// The arrow of that name beside the carousel turns one page by step on a click, unless
+    /// turning is blocked.
+    /// </summary>
+    private void AddArrow(string name, int step)
+    {
+        Transform arrow = transform.parent != null ? transform.parent.Find(name) : null;
+        if (arrow != null)
+        {
+            EventListener.Get(arrow.gameObject).onClick += go => { if (isCanScrol) TurnPage(step); };
+        }
     }
 
     /// <summary>

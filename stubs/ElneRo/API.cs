@@ -64,7 +64,7 @@ namespace ElneRo
         public static bool StorePaid;
         /// <summary>Tests: the error a failed purchase reports (-11 = general failure).</summary>
         public static int PurchaseError = -11;
-        /// <summary>Tests: sign-in (GalleTecAuth, InformalLogin) fails when true.</summary>
+        /// <summary>Tests: sign-in (GalleTecAuth, InformalLogin, AccountSwitchAndBind) fails when true.</summary>
         public static bool SignInFails;
         /// <summary>Currency and price given to every product the store lists.</summary>
         public static string StoreCurrency = "TWD";
@@ -159,11 +159,11 @@ namespace ElneRo
             if (m_SwitchCallback != null) m_SwitchCallback(isSuccess, null);
         }
 
-        /// <summary>The local account can only be bound to itself: answers a successful "Binding".</summary>
+        /// <summary>The local account can only be bound to itself: answers a "Binding", successful unless SignInFails.</summary>
         public void AccountSwitchAndBind(OnCallback cb, object userData = null)
         {
             m_SwitchInfo = new SwitchAndBindInfo { type = "Binding" };
-            if (cb != null) cb(true, userData);
+            if (cb != null) cb(!SignInFails, userData);
         }
 
         public SwitchAndBindInfo GetSwitchAndBindInfo()

@@ -23,6 +23,13 @@ namespace GameServer
             return bonus;
         }
 
+        /// <summary>Banners offered while the master data has no banner_data: {id, kind}; this server serves
+        /// their pictures (GET &lt;base&gt;banner/&lt;id&gt;.png).</summary>
+        private static readonly string[][] DefaultBanners = { new[] { "big_1", "1" }, new[] { "big_2", "1" }, new[] { "big_3", "1" }, new[] { "small_1", "2" } };
+
+        /// <summary>A 1x1 PNG: the picture of every default banner.</summary>
+        public static readonly byte[] BannerPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
+
         /// <summary>Pvp fights left now (one back per hour up to the maximum).</summary>
         private static void UpdatePvp(PlayerState p)
         {
@@ -141,7 +148,16 @@ namespace GameServer
             Route("Gacha_List", c =>
             {
                 JArray rewards = new JArray();
-                // What the gacha gives: a unit's fragments (enough to unlock a unit not owned yet).
+                // What the gacha gives: the units, the equipment and artifacts (item_data type 4 and 6), ...
+                foreach (KeyValuePair<string, JToken> ch in m_Master.Rows("character_data"))
+                {
+                    rewards.Add(new JObject { ["reward_id"] = ch.Key, ["reward_type"] = REWARD_ITEM, ["quantity"] = 1 });
+                }
+                foreach (KeyValuePair<string, JToken> item in m_Master.Rows("item_data").Where(r => MasterData.Int(r.Value, "type", 0) == 4 || MasterData.Int(r.Value, "type", 0) == 6))
+                {
+                    rewards.Add(new JObject { ["reward_id"] = item.Key, ["reward_type"] = REWARD_ITEM, ["quantity"] = 1 });
+                }
+                // ... and a unit's fragments (enough to unlock a unit not owned yet).
                 foreach (KeyValuePair<string, JToken> ch in m_Master.Rows("character_data"))
                 {
                     string frag = MasterData.Str(ch.Value, "frag");
@@ -156,7 +172,9 @@ namespace GameServer
             {
                 int kind = c.Int("kind", 1);
                 JObject banners = new JObject();
-                foreach (KeyValuePair<string, JToken> b in m_Master.Rows("banner_data").Where(b => MasterData.Int(b.Value, "kind", kind) == kind))
+                IEnumerable<KeyValuePair<string, JToken>> rows = m_Master.Table("banner_data") != null ? m_Master.Rows("banner_data")
+                    : DefaultBanners.Select(d => new KeyValuePair<string, JToken>(d[0], new JObject { ["kind"] = int.Parse(d[1]), ["url"] = m_BaseUrl + "banner/" + d[0] + ".png" }));
+                foreach (KeyValuePair<string, JToken> b in rows.Where(b => MasterData.Int(b.Value, "kind", kind) == kind))
                 {
                     long end = MasterData.Int(b.Value, "end_time", (int)WeekEnd);
                     if (end > Now)

@@ -366,7 +366,7 @@ namespace GameServer
         private JArray GiveRewards(Call c, string key)
         {
             JArray given = new JArray();
-            List<string> staminaItems = m_Master.Rows("item_data").Where(r => MasterData.Int(r.Value, "abandon", 0) == 3).Select(r => r.Key).ToList();
+            List<string> staminaItems = m_Master.Rows("item_data").Where(r => MasterData.Int(r.Value, "type", 0) == 3).Select(r => r.Key).ToList();
             switch (key)
             {
                 case "WELCOME":

@@ -222,7 +222,7 @@ namespace GameServer
         private JToken Settings { get { return m_Master.Table("game_settings_table_data"); } }
 
         /// <summary>A new player: level 1, full stamina, the first units of character_data in party 1,
-        /// stamina items, the universal fragment and the unit fragments of item_data.</summary>
+        /// stamina items (item_data type 3), the universal fragment and the unit fragments of item_data.</summary>
         private PlayerState NewPlayer(string platformId, string serverId)
         {
             PlayerState p = new PlayerState { PlatformId = platformId, ServerId = serverId, Uid = (++m_UidSeq).ToString() };
@@ -283,7 +283,7 @@ namespace GameServer
                 {
                     p.Items[item.Key] = 10;
                 }
-                else if (MasterData.Int(item.Value, "abandon", 0) == 3)
+                else if (MasterData.Int(item.Value, "type", 0) == 3)
                 {
                     p.Items[item.Key] = 5;
                 }
@@ -386,6 +386,7 @@ namespace GameServer
             {
                 int index;
                 string name = int.TryParse(id, out index) && index - CURRENCY_BASE >= 0 && index - CURRENCY_BASE < CurrencyNames.Length ? CurrencyNames[index - CURRENCY_BASE] : id;
+                index = Array.IndexOf(CurrencyNames, name);
                 if (name == "quartz")
                 {
                     p.FreeQuartz += count;
@@ -395,6 +396,7 @@ namespace GameServer
                     p.Currency[name] = p.Cur(name) + count;
                 }
                 RefreshCurrency(c, name);
+                id = index >= 0 ? (CURRENCY_BASE + index).ToString() : id; // the client reads the ENUM.Currency number
             }
             else
             {

@@ -12,7 +12,8 @@ namespace GameServer
 {
     /// <summary>
     /// The game server on a loopback address: POST &lt;base&gt;&lt;Method&gt; and POST &lt;base&gt;Batch answer
-    /// the client's GameAPI calls, GET &lt;base&gt;master/&lt;file&gt; serves the master data files.
+    /// the client's GameAPI calls, GET &lt;base&gt;master/&lt;file&gt; serves the master data files and
+    /// GET &lt;base&gt;banner/&lt;id&gt;.png the default banners' picture.
     /// </summary>
     public class Server
     {
@@ -107,6 +108,11 @@ namespace GameServer
                 {
                     byte[] file = m_Game.MasterFile(Uri.UnescapeDataString(route.Substring("master/".Length)));
                     Send(ctx, file == null ? 404 : 200, "text/plain; charset=utf-8", file ?? Encoding.UTF8.GetBytes("no such file"));
+                    return;
+                }
+                if (ctx.Request.HttpMethod == "GET" && route.StartsWith("banner/", StringComparison.Ordinal))
+                {
+                    Send(ctx, 200, "image/png", Game.BannerPng);
                     return;
                 }
                 if (ctx.Request.HttpMethod != "POST")

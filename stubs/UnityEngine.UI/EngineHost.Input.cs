@@ -23,7 +23,7 @@ namespace UnityEngine
             ExecuteHierarchy<IPointerClickHandler>(go, h => h.OnPointerClick(data));
         }
 
-        /// <summary>A horizontal drag by dx on go: begin, drag, end, sent to the nearest object from go upwards that handles dragging.</summary>
+        /// <summary>A horizontal drag by dx on go: begin, drag, end, sent to the nearest object from go upwards that handles dragging (Input.mousePosition follows the pointer).</summary>
         public static void Drag(GameObject go, float dx)
         {
             if (go == null || !go.activeInHierarchy || !IsHit(go)) return;
@@ -32,9 +32,11 @@ namespace UnityEngine
             Vector2 start = go.transform.position;
             Vector2 delta = new Vector2(dx, 0f);
             PointerEventData data = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, pointerPress = go };
+            Input.s_MousePosition = start;
             Execute<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
             data.dragging = true;
             data.position = start + delta;
+            Input.s_MousePosition = data.position;
             data.delta = delta;
             Execute<IDragHandler>(target, h => h.OnDrag(data));
             data.delta = Vector2.zero;

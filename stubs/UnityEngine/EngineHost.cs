@@ -19,6 +19,15 @@ namespace UnityEngine
         /// <summary>"Class.field" -> length of that unset array field on placeholder scripts.</summary>
         public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
 
+        /// <summary>"Class.field" -> name of the blank child (another field's object) that holds that field's blank child, instead of the script's own object.</summary>
+        public static readonly Dictionary<string, string> FieldParents = new Dictionary<string, string>();
+
+        /// <summary>"Class.field" -> class name of the project script that the prefab puts on that field's blank child.</summary>
+        public static readonly Dictionary<string, string> FieldScripts = new Dictionary<string, string>();
+
+        /// <summary>"Class.field" of blank children that the prefab saves inactive (templates that copies are made from).</summary>
+        public static readonly HashSet<string> InactiveFields = new HashSet<string>();
+
         /// <summary>Debug.Log* lines ("[Log] ", "[Warning] ", "[Error] ", "[Exception] ") and "[OpenURL] url", "[Quit]".</summary>
         public static readonly List<string> Log = new List<string>();
 

@@ -118,7 +118,8 @@ namespace UnityEngine.Networking
 
     /// <summary>
     /// An HTTP request made with HttpClient, synchronously in SendWebRequest. Hosts in 203.0.113.0/24
-    /// (documentation addresses) are never contacted: such a request fails as a connection error.
+    /// (documentation addresses) are never contacted: such a request is logged ("[Warning] Not contacted: url")
+    /// and fails as a connection error.
     /// </summary>
     public class UnityWebRequest : IDisposable
     {
@@ -181,7 +182,11 @@ namespace UnityEngine.Networking
             try
             {
                 Uri uri = new Uri(url);
-                if (uri.Host.StartsWith("203.0.113.", StringComparison.Ordinal)) throw new HttpRequestException("documentation address " + uri.Host);
+                if (uri.Host.StartsWith("203.0.113.", StringComparison.Ordinal))
+                {
+                    Debug.LogWarning("Not contacted: " + url);
+                    throw new HttpRequestException("documentation address " + uri.Host);
+                }
                 HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), uri);
                 if (uploadHandler != null && uploadHandler.data != null) message.Content = new ByteArrayContent(uploadHandler.data);
                 foreach (KeyValuePair<string, string> header in m_Headers)

@@ -87,7 +87,15 @@ namespace UnityEngine
                         }
                         if (field.GetValue(c) != null) continue;
                         if (ft.IsArray) FillArray(c, field, t.Name, type.Name);
-                        else if (IsObjectType(ft) && !s_Filling.Contains(ft)) field.SetValue(c, Make(c.gameObject, field.Name, ft));
+                        else if (IsObjectType(ft) && !s_Filling.Contains(ft))
+                        {
+                            string holder;
+                            GameObject parent = EngineHost.FieldParents.TryGetValue(t.Name + "." + field.Name, out holder) ? MakeChild(c.gameObject, holder) : c.gameObject;
+                            field.SetValue(c, Make(parent, field.Name, ft));
+                            string script;
+                            if (ft == typeof(GameObject) && EngineHost.FieldScripts.TryGetValue(t.Name + "." + field.Name, out script) && FindScript(script) != null) ((GameObject)field.GetValue(c)).GetComponent(FindScript(script));
+                            if (EngineHost.InactiveFields.Contains(t.Name + "." + field.Name)) MakeChild(parent, field.Name).m_ActiveSelf = false;
+                        }
                     }
                 }
             }

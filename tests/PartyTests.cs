@@ -1,0 +1,297 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Party cards, the unit pickers, profile party slots and the top bar. Cards, old-picker rows and
+    /// the top bar are parts no shipped screen puts up, so the tests put them up as those screens would.
+    /// </summary>
+    public class PartyTests
+    {
+        private const string Rows = "Popup_NewSelectUnit/view/unitRoot_obj/";
+        private const string Close = "click Popup_NewSelectUnit/view/close_btn";
+
+        private static T Spawn<T>(string name) where T : Component
+        {
+            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
+            go.name = name;
+            go.SetActive(true);
+            return go.GetComponent<T>();
+        }
+
+        private static string Txt(string key)
+        {
+            return "Text=\"" + ElneRo.Localization.GetString(key) + "\"";
+        }
+
+        private static int[] ServerParty(string key)
+        {
+            TestGame.Run("request Player_Party");
+            return GameAPI.Instance.GetPlayer_Party().party_data[key];
+        }
+
+        private static void OpenPicker(params object[] info)
+        {
+            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.NewSelectUnit, info);
+            TestGame.Run("open NewSelectUnit");
+        }
+
+        [Fact]
+        public void LeaderPicker_FromTheProfile_MovesTheMarkAndSavesTheNewLeaderOnClose()
+        {
+            TestGame.ToLobby();
+            TestGame.Run("open PlayerInfo \"" + GameAPI.Instance.GetLogin().uid + "\"", "click Popup_PlayerInfo/editLeader_btn");
+            Assert.Equal("Text=\"026000051\"", TestGame.Shown(Rows + "1001/btn_text"));
+            Assert.NotNull(TestGame.Shown(Rows + "1001/LeaderIcon_Image"));
+            Assert.Equal("Text=\"026000052\"", TestGame.Shown(Rows + "1003/btn_text"));
+
+            // Tapping the leader again changes nothing; tapping another moves the mark.
+            TestGame.Run("click " + Rows + "1001/select_btn", "click " + Rows + "1003/select_btn");
+            Assert.Equal("Text=\"026000051\"", TestGame.Shown(Rows + "1003/btn_text"));
+            Assert.Equal("Text=\"026000052\"", TestGame.Shown(Rows + "1001/btn_text"));
+            Assert.Null(TestGame.Shown(Rows + "1001/LeaderIcon_Image"));
+
+            TestGame.Run(Close);
+            Assert.Null(TestGame.Shown("Popup_NewSelectUnit"));
+            Assert.Equal(1003, GameAPI.Instance.GetPlayer_Me().user_data.leader_unit);
+            Assert.Contains("character_head/1003", TestGame.Shown("Popup_PlayerInfo/leaderIcon_image/Character/CharHead_RawImage"));
+            TestGame.Run("request Player_User_Info");
+            Assert.Equal("1003", GameAPI.Instance.GetPlayer_User_Info().userinfo_data.leader_unit);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void ExplorePicker_ExploringUnitsStay_ASixthPickIsRefused_ClosingAfterAChangeCallsBackWithTheTeam()
+        {
+            TestGame.ToLobby();
+            GameAPI.Instance.GetExplore_Get_Explore_List().unit_id_list = new[] { "1003" };
+            int[] team = null;
+            int calls = 0;
+            UnityAction<int, int[]> callback = (zero, t) => { team = t; calls++; };
+            OpenPicker(ENUM.SelectType.Explore, new[] { 1002, 1003, 1004, 1005, 1006 }, null, callback);
+            Assert.Equal("Text=\"034000018\"", TestGame.Shown(Rows + "1003/btn_text"));
+            Assert.Equal("Text=\"5 / 5\"", TestGame.Shown("Popup_NewSelectUnit/view/useingUnitCount_text"));
+
+            TestGame.Run("click " + Rows + "1003/select_btn", "click " + Rows + "1001/select_btn");
+            Assert.Equal(Txt("024000051"), TestGame.Shown("Toast/Toast_Text"));
+            Assert.Equal("Text=\"026000046\"", TestGame.Shown(Rows + "1001/btn_text"));
+
+            TestGame.Run("click " + Rows + "1002/select_btn");
+            Assert.Equal("Text=\"4 / 5\"", TestGame.Shown("Popup_NewSelectUnit/view/useingUnitCount_text"));
+            TestGame.Run("click " + Rows + "1001/select_btn", Close);
+            Assert.Equal(new[] { 1006, 1005, 1004, 1003, 1001 }, team);
+            Assert.Null(TestGame.Shown("Popup_NewSelectUnit"));
+
+            // Unchanged (in another order): closes without calling back.
+            OpenPicker(ENUM.SelectType.Explore, new[] { 1001, 1003, 1004, 1005, 1006 }, null, callback);
+            TestGame.Run(Close);
+            Assert.Equal(1, calls);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void PartyPicker_OneArrowClickSwitchesOneParty_AnEmptyPartyStays_ClosingSavesAllParties()
+        {
+            TestGame.ToLobby();
+            int saved = 0;
+            object[] info = { ENUM.SelectType.Unit, "026000053", "025000036", "1", true, true, new UnityAction(() => saved++) };
+            // Opened and closed unchanged: nothing is sent; a second opening must not double the arrows.
+            OpenPicker(info);
+            TestGame.Run("click " + Rows + "1003/select_btn", "click " + Rows + "1003/select_btn", Close);
+            Assert.Null(TestGame.Shown("Popup_NewSelectUnit"));
+            Assert.Equal(0, saved);
+
+            OpenPicker(info);
+            Assert.Equal("Text=\"3 / 5\"", TestGame.Shown("Popup_NewSelectUnit/view/useingUnitCount_text"));
+            TestGame.Run("click Popup_NewSelectUnit/view/right_btn");
+            Assert.Equal(2, GameAPI.Instance.GetPlayer_Party().use_party);
+            Assert.Equal("Text=\"0 / 5\"", TestGame.Shown("Popup_NewSelectUnit/view/useingUnitCount_text"));
+
+            TestGame.Run(Close);
+            Assert.Equal(Txt("1303"), TestGame.Shown("CommonMessage/Message_Text"));
+            Assert.NotNull(TestGame.Shown("Popup_NewSelectUnit"));
+            TestGame.Run("click CommonMessage/Confirm_Btn", "click " + Rows + "1002/select_btn", "click " + Rows + "1001/select_btn");
+            Assert.Equal("Text=\"026000045\"", TestGame.Shown(Rows + "1002/btn_text"));
+            TestGame.Run(Close);
+            Assert.Null(TestGame.Shown("Popup_NewSelectUnit"));
+            Assert.Equal(1, saved);
+            Assert.Equal(new[] { 1002, 1001, 0, 0, 0 }, ServerParty("2"));
+            Assert.Equal(2, GameAPI.Instance.GetPlayer_Party().use_party);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void PartyPicker_FixedParty_SendsOnlyThatPartyAndRefusesASixthUnit()
+        {
+            TestGame.ToLobby();
+            TestGame.Run("request Player_Unit_Merge_Fragment 1004");
+            object[] info = { ENUM.SelectType.SPParty, "026000053", "025000036", "3", true, false, null };
+            OpenPicker(info);
+            Assert.Null(TestGame.Shown("Popup_NewSelectUnit/view/right_btn"));
+            foreach (string id in new[] { "1004", "1001", "1002" }) TestGame.Run("click " + Rows + id + "/select_btn");
+            int[] edited = GameAPI.Instance.GetPlayer_Party().party_data["3"];
+            edited[3] = 1005;
+            edited[4] = 1006;
+            TestGame.Run("click " + Rows + "1003/select_btn");
+            Assert.Equal(Txt("024000051"), TestGame.Shown("Toast/Toast_Text"));
+            edited[3] = edited[4] = 0;
+            TestGame.Run("click " + Rows + "1001/select_btn", Close);
+            Assert.Null(TestGame.Shown("Popup_NewSelectUnit"));
+            Assert.Equal(new[] { 1004, 1002, 0, 0, 0 }, ServerParty("3"));
+            Assert.Equal(new[] { 1001, 1002, 1003, 0, 0 }, ServerParty("1"));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void PartyCards_ShowOwnedAndLockedUnits_UnlockWithEnoughFragments_UseFillsTheFirstEmptySlot()
+        {
+            TestGame.ToLobby();
+            TestGame.Run("open Party");
+            PartyFrame owned = Spawn<PartyFrame>("Card_1001"), ready = Spawn<PartyFrame>("Card_1004"), shortOf = Spawn<PartyFrame>("Card_1005");
+            owned.SetFromPanel(ENUM.GamePanelType.Party, 0);
+            owned.SetUnitInfo("1001", true);
+            ready.SetFromPanel(ENUM.GamePanelType.Party, 4);
+            ready.SetUnitInfo("1004", false);
+            shortOf.SetFromPanel(ENUM.GamePanelType.Party, 4);
+            shortOf.SetUnitInfo("1005", false);
+            TestGame.Run("wait 0.1");
+            Assert.Equal("Text=\"Lv.1\"", TestGame.Shown("Card_1001/level_Text"));
+            Assert.Equal("Text=\"100\"", TestGame.Shown("Card_1001/powerRect_Obj/Value_Text"));
+            Assert.Equal("Image=\"common_chr_frame02\"", TestGame.Shown("Card_1001/frame_Image"));
+            Assert.NotNull(TestGame.Shown("Card_1001/crewStamp_Image"));
+            Assert.Null(TestGame.Shown("Card_1001/lock_Obj"));
+            Assert.Equal("Text=\"30/30\"", TestGame.Shown("Card_1004/uncollected_Obj/FragmentBar/Amount_Text"));
+            Assert.Equal("Image=\"member_chr_unlock\"", TestGame.Shown("Card_1004/lockWord_Image"));
+            Assert.Equal("Text=\"0/30\"", TestGame.Shown("Card_1005/uncollected_Obj/FragmentBar/Amount_Text"));
+            Assert.Equal(0f, shortOf.fragBar_Image.fillAmount);
+
+            TestGame.Run("click Card_1005/lock_Obj");
+            Assert.Equal(Txt("016000048"), TestGame.Shown("Toast/Toast_Text"));
+
+            // From the Party panel the detail button of an unlockable card merges, without opening the info panel.
+            TestGame.Run("click Card_1004/charDetail_Btn", "wait 3");
+            Assert.True(GameAPI.Instance.GetPlayer_Unit().unit_data.ContainsKey("1004"));
+            Assert.Equal(0, DataManager.Instance.GetCharacterFrag("1004"));
+            Assert.Null(TestGame.Shown("Card_1004/lock_Obj"));
+            Assert.Equal(ENUM.GamePanelType.Party, PanelManager.Instance.CurrentPanel.type);
+
+            TestGame.Run("click Card_1004/use_Obj");
+            Assert.Equal(new[] { 1001, 1002, 1003, 1004, 0 }, GameAPI.Instance.GetPlayer_Party().party_data["1"]);
+            Assert.Contains("character_head/1004", TestGame.Shown("Party_Main/party_obj/Member_3/Character/CharHead_RawImage"));
+
+            // A card too short of fragments opens the info panel.
+            TestGame.Run("click Card_1005/charDetail_Btn", "wait 0.1");
+            Assert.Equal(ENUM.GamePanelType.PartyUnitInfo, PanelManager.Instance.CurrentPanel.type);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void OldPickerRows_ShowPartyLeaderAndExploringState_AndPlayTheUseAnimation()
+        {
+            TestGame.ToLobby();
+            GameAPI.Instance.GetExplore_Get_Explore_List().unit_id_list = new[] { "1003" };
+            TestGame.Run("request Player_User_Info", "open SelectUnit");
+            string clicked = null;
+            Unit_OneSlot inParty = Spawn<Unit_OneSlot>("Row_1001"), leader = Spawn<Unit_OneSlot>("Row_1002"), exploring = Spawn<Unit_OneSlot>("Row_1003");
+            inParty.SetInfo("1001", 1, ENUM.SelectType.Unit, id => clicked = id);
+            leader.SetInfo("1002", 1, ENUM.SelectType.Leader);
+            exploring.SetInfo("1003", 1, ENUM.SelectType.Explore);
+            TestGame.Run("wait 0.1", "click Row_1001/select_btn");
+            Assert.Equal("1001", clicked);
+            Assert.Equal("Text=\"026000045\"", TestGame.Shown("Row_1001/select_btn/Btn_Text"));
+            Assert.Equal(1f, inParty.use_image.color.a);
+            Assert.Equal("Text=\"026000052\"", TestGame.Shown("Row_1002/select_btn/Btn_Text"));
+            Assert.Null(TestGame.Shown("Row_1002/leaderIcon_obj"));
+            Assert.Equal("Text=\"034000018\"", TestGame.Shown("Row_1003/select_btn/Btn_Text"));
+            Assert.Equal("Gray", exploring.select_btn.transform.Find("Bg_Image").GetComponent<Image>().material.name);
+
+            leader.UseAnimation("1002");
+            TestGame.Run("wait 0.6");
+            Assert.Equal(1f, leader.use_image.color.a);
+            Assert.Equal(0.75f, leader.use_image.transform.localScale.x);
+            leader.UseAnimation("0");
+            Assert.Equal(0f, leader.use_image.color.a);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void ProfilePartySlots_OwnFromTheCachedUnits_AnotherPlayersFromTheTeamInfo()
+        {
+            TestGame.ToLobby();
+            string self = GameAPI.Instance.GetLogin().uid;
+            TestGame.Run("open PlayerInfo \"" + self + "\"");
+            Assert.Equal(new[] { "1001", "1002", "1003", "0", "0" }, Enumerable.Range(0, 5).Select(i => new Temp_PartyUnit(true, i).id));
+            Assert.Equal("RawImage=\"character_head/1002\"", TestGame.Shown("Popup_PlayerInfo/partyMember_obj[3]/Character/CharHead_RawImage"));
+            Assert.NotNull(TestGame.Shown("Popup_PlayerInfo/partyMember_obj[5]/empty_obj"));
+
+            // Another player's slots come from the team info answer; past its end a slot is empty.
+            TestGame.Run("request Player_Set_Party 2 1003,1001,0,0,0", "request Player_User_Teaminfo \"" + self + "\" 2");
+            Temp_PartyUnit first = new Temp_PartyUnit(false, 0), third = new Temp_PartyUnit(false, 2);
+            Assert.Equal("1003", first.id);
+            Assert.Equal(1, first.star_lv);
+            Assert.Equal("1001", new Temp_PartyUnit(false, 1).id);
+            Assert.Equal(string.Empty, third.id);
+            Assert.Equal(0, third.lv);
+            TestGame.NoErrors();
+        }
+
+        [Fact]
+        public void TopBar_ShowsCurrenciesAndTitlePerPanel_RefreshesAndActs_FadesOutFromFull()
+        {
+            TestGame.ToLobby();
+            string[] party = CONST.PanelInfoDict[ENUM.GamePanelType.Party], myth = CONST.PanelInfoDict[ENUM.GamePanelType.MythMonster];
+            Func<string[], string[]> withTop = parts => parts.Select(p => p == "Equip_Top" ? "Member_Top" : p).ToArray();
+            try
+            {
+                // In the game these panels' top part is the top bar.
+                CONST.PanelInfoDict[ENUM.GamePanelType.Party] = withTop(party);
+                CONST.PanelInfoDict[ENUM.GamePanelType.MythMonster] = withTop(myth);
+                TestGame.Run("open Party");
+                Assert.Equal("Text=\"10,000\"", TestGame.Shown("Member_Top/GoldAmount_Text"));
+                Assert.Equal("Text=\"300\"", TestGame.Shown("Member_Top/GemAmount_Text"));
+                Assert.Equal("Text=\"100\"", TestGame.Shown("Member_Top/SushiAmount_Text"));
+                Assert.Equal("Text=\" / 100\"", TestGame.Shown("Member_Top/SushiMax_Text"));
+                Assert.Null(TestGame.Shown("Member_Top/ReChargeTime_Box"));
+                Assert.Equal("RawImage=\"ui/title_team\"", TestGame.Shown("Member_Top/title_RawImage"));
+
+                TestGame.Run("request Player_Stage_Victory 3,3,3 100");
+                Assert.Equal("Text=\"10,300\"", TestGame.Shown("Member_Top/GoldAmount_Text"));
+                Assert.Equal("Text=\"94\"", TestGame.Shown("Member_Top/SushiAmount_Text"));
+                Assert.Matches("^Text=\"0[0-5]:[0-5][0-9]\"$", TestGame.Shown("Member_Top/ReChargeTime_Box/reChargeTime_Text"));
+
+                TestGame.Run("open MythMonster");
+                Assert.Equal("RawImage=\"ui/title_myth_creature\"", TestGame.Shown("Member_Top/title_RawImage"));
+                Assert.NotNull(TestGame.Shown("Member_Top/GuildCoin_Obj"));
+                Assert.Null(TestGame.Shown("Member_Top/Gem_Obj"));
+
+                TestGame.Run("click Member_Top/GetGold_Button", "click Member_Top/GetSushi_Button/PlusBtn_Image");
+                Assert.NotNull(TestGame.Shown("Popup_BuyGold"));
+                Assert.NotNull(TestGame.Shown("Popup_BuyAp"));
+                TestGame.Run("click Member_Top/Back_Btn");
+                Assert.Equal(ENUM.GamePanelType.Party, PanelManager.Instance.CurrentPanel.type);
+
+                Member_Top top = PanelManager.Instance.GetPanelScript<Member_Top>(ENUM.GamePanelType.Party, ENUM.PanelType.Top);
+                Image frame = top.TitleFrame_obj.GetComponent<Image>();
+                frame.color = Color.white;
+                EngineHost.Click(Example.Host.FindObject("Member_Top/GetGem_Button"));
+                EngineHost.Run(0.1f);
+                Assert.Equal(ENUM.GamePanelType.IAP, PanelManager.Instance.CurrentPanel.type);
+                Assert.Null(TestGame.Shown("Member_Top"));
+                Assert.InRange(frame.color.a, 0.01f, 0.99f);
+                TestGame.Run("wait 0.3");
+                Assert.Equal(0f, frame.color.a);
+            }
+            finally
+            {
+                CONST.PanelInfoDict[ENUM.GamePanelType.Party] = party;
+                CONST.PanelInfoDict[ENUM.GamePanelType.MythMonster] = myth;
+            }
+            TestGame.NoErrors();
+        }
+    }
+}
