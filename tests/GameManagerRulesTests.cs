@@ -123,17 +123,17 @@ namespace Game.Tests
             Assert.Equal("Text=\"需先通關菁英1-1 森林入口・菁英\\n需要玩家等級5\"", TestGame.Shown("Toast/Toast_Text"));
             Assert.False(Popup("EnterStageConfirm"));
 
-            Gm.TryOpenStageConfirm("101001");
+            Gm.TryOpenStageConfirm("main_0101");
             Settle();
             Assert.True(Popup("EnterStageConfirm"));
 
             int stars = DataManager.Instance.GetAreaStarCount("1");
             DataManager.Instance.oldAreaStarDic["1"] = -1;
-            Gm.SetLastEnterStageInfoAndGotoBattle("101002");
+            Gm.SetLastEnterStageInfoAndGotoBattle("main_0102");
             Settle();
             Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
             Assert.Equal(stars, DataManager.Instance.oldAreaStarDic["1"]);
-            Assert.Equal("101002", DataManager.Instance.GetLastEnteredStageInfo().stageId);
+            Assert.Equal("main_0102", DataManager.Instance.GetLastEnteredStageInfo().stageId);
             TestGame.NoErrors();
         }
 
@@ -190,14 +190,14 @@ namespace Game.Tests
             // Every 10th stage win opens it; the lobby then refetches the shop and the link opens it.
             // (Other tests win stages of the same player: only a first win here when 1-1 is not cleared.)
             TestGame.Run("request Player_Stage");
-            if (DataManager.Instance.GetStageStarCount("101001") == 0)
+            if (DataManager.Instance.GetStageStarCount("main_0101") == 0)
             {
                 Gm.Player_Stage_Victory(new[] { 1, 1, 1 }, 100);
                 Settle();
             }
             for (int i = 0; i < 10 && !DataManager.Instance.shouldGetTravelShopDataInGameLobby; i++)
             {
-                Gm.Player_Stage_sweep("101001", 1);
+                Gm.Player_Stage_sweep("main_0101", 1);
                 Settle();
             }
             Assert.True(DataManager.Instance.shouldGetTravelShopDataInGameLobby);
@@ -285,7 +285,7 @@ namespace Game.Tests
 
             long gold = Me.gold;
             var before = GameAPI.Instance.GetPlayer_Item().item_data.ToDictionary(e => e.Key, e => e.Value);
-            Gm.Player_Stage_sweep("101001", 2, () => swept = true);
+            Gm.Player_Stage_sweep("main_0101", 2, () => swept = true);
             Settle();
             Assert.True(swept);
             var loot = GameAPI.Instance.GetPlayer_Stage_Sweep().stage_loot.SelectMany(l => l).ToList();

@@ -141,7 +141,7 @@ namespace ElneRo
             m_VipCallback = cb;
         }
 
-        /// <summary>Registers the callback of an account switch made on the device (see SimulateIOSSwitch).</summary>
+        /// <summary>Registers the callback of an account switch made on the device.</summary>
         public void RegisteriOSSwitchCallback(OnCallback cb)
         {
             m_SwitchCallback = cb;
@@ -151,12 +151,6 @@ namespace ElneRo
         public static void SimulateVipBind(bool isSuccess)
         {
             if (m_VipCallback != null) m_VipCallback(isSuccess, null);
-        }
-
-        /// <summary>Tests: the player switched accounts on the device.</summary>
-        public static void SimulateIOSSwitch(bool isSuccess)
-        {
-            if (m_SwitchCallback != null) m_SwitchCallback(isSuccess, null);
         }
 
         /// <summary>The local account can only be bound to itself: answers a "Binding", successful unless SignInFails.</summary>

@@ -15,7 +15,7 @@ namespace Facebook.Unity
 
     public enum HttpMethod { GET, POST }
 
-    public enum OGActionType { SEND, ASKFOR, TURN }
+    public enum OGActionType { SEND }
 
     public interface IResult
     {

@@ -1,4 +1,4 @@
-// Stands in for MiniJSON's Json class: Deserialize to Dictionary<string,object>/List<object>/long/double/string/bool/null, Serialize, through Newtonsoft.Json.
+// Stands in for MiniJSON's Json class: Deserialize to Dictionary<string,object>/List<object>/long/double/string/bool/null, through Newtonsoft.Json.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -14,11 +14,6 @@ public static class Json
     {
         JToken token = Parse(json);
         return token == null ? null : Convert(token);
-    }
-
-    public static string Serialize(object obj)
-    {
-        return JsonConvert.SerializeObject(obj);
     }
 
     internal static JToken Parse(string json)

@@ -1,6 +1,5 @@
-// Stands in for the older MiniJSON class: jsonDecode to Hashtable/ArrayList/double/string/bool/null and jsonEncode, through Newtonsoft.Json.
+// Stands in for the older MiniJSON class: jsonDecode to Hashtable/ArrayList/double/string/bool/null, through Newtonsoft.Json.
 using System.Collections;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 /// <summary>
@@ -13,11 +12,6 @@ public class MiniJSON
     {
         JToken token = Json.Parse(json);
         return token == null ? null : Convert(token);
-    }
-
-    public static string jsonEncode(object json)
-    {
-        return JsonConvert.SerializeObject(json);
     }
 
     private static object Convert(JToken token)

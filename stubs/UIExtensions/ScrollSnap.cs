@@ -34,11 +34,6 @@ namespace UnityEngine.UI.Extensions
             }
         }
 
-        public int CurrentPage()
-        {
-            return m_Page;
-        }
-
         public void NextScreen()
         {
             ChangePage(m_Page + 1);

@@ -10,15 +10,11 @@ namespace UnityEngine.UI
     {
         /// <summary>Raised with the text when editing ends.</summary>
         public class SubmitEvent : UnityEvent<string> { }
-        /// <summary>Raised with the text whenever it changes.</summary>
-        public class OnChangeEvent : UnityEvent<string> { }
 
         private string m_Text = "";
         private readonly SubmitEvent m_OnEndEdit = new SubmitEvent();
-        private readonly OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
         public string text
         {
             get { return m_Text; }
@@ -27,7 +23,6 @@ namespace UnityEngine.UI
                 string newText = value ?? "";
                 if (newText == m_Text) return;
                 m_Text = newText;
-                m_OnValueChanged.Invoke(m_Text);
             }
         }
         protected internal override string ShownValue { get { return m_Text; } }
@@ -91,13 +86,8 @@ namespace UnityEngine.UI
     /// <summary>An on/off switch; a click flips it.</summary>
     public class Toggle : MonoBehaviour, IPointerClickHandler
     {
-        /// <summary>Raised with the new state.</summary>
-        public class ToggleEvent : UnityEvent<bool> { }
-
         private bool m_IsOn;
-        private readonly ToggleEvent m_OnValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } }
         public bool isOn
         {
             get { return m_IsOn; }
@@ -105,7 +95,6 @@ namespace UnityEngine.UI
             {
                 if (value == m_IsOn) return;
                 m_IsOn = value;
-                m_OnValueChanged.Invoke(value);
             }
         }
 

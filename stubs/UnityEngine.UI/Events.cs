@@ -10,25 +10,12 @@ namespace UnityEngine.Events
     /// <summary>Two-argument callback.</summary>
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    /// <summary>Parameterless event: listeners run in the order they were added.</summary>
-    public class UnityEvent
-    {
-        private readonly List<UnityAction> m_Calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-        public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
-    }
-
     /// <summary>One-argument event: listeners run in the order they were added.</summary>
     public class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0); }
     }
 }

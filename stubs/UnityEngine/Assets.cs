@@ -19,27 +19,11 @@ namespace UnityEngine
     {
         private static readonly byte[] s_BlankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
-        private byte[] m_Data;
 
         public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
 
-        /// <summary>Takes the image bytes; a PNG's size is read from its header.</summary>
-        public bool LoadImage(byte[] data)
-        {
-            if (data == null || data.Length == 0) return false;
-            m_Data = data;
-            if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P')
-            {
-                m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-                m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-            }
-            return true;
-        }
-
-        public void Apply() { }
-
-        /// <summary>The loaded PNG bytes, else a blank 1x1 PNG.</summary>
-        public byte[] EncodeToPNG() { return m_Data != null && m_Data.Length >= 8 && m_Data[1] == (byte)'P' ? m_Data : (byte[])s_BlankPng.Clone(); }
+        /// <summary>A blank 1x1 PNG.</summary>
+        public byte[] EncodeToPNG() { return (byte[])s_BlankPng.Clone(); }
     }
 
     /// <summary>A sprite: a named part of a texture.</summary>
@@ -61,30 +45,21 @@ namespace UnityEngine
     public class Material : Object
     {
         internal Material(string name) { this.name = name; }
-        public Material(Material source) { name = source != null ? source.name : ""; }
     }
 
     /// <summary>A sound asset.</summary>
     public class AudioClip : Object { }
 
-    /// <summary>A sound player: it keeps the clip and volume; "playing" lasts until Stop.</summary>
+    /// <summary>A sound player: it keeps the clip and volume and whether it was played.</summary>
     public class AudioSource : Behaviour
     {
         private float m_Volume = 1f;
 
         public AudioClip clip { get; set; }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-        public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
-        /// <summary>The last clip given to PlayOneShot.</summary>
-        public AudioClip lastOneShot { get; private set; }
 
         public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
 
         protected internal override string ShownValue { get { return isPlaying && clip != null ? clip.name : null; } }
     }
@@ -92,18 +67,16 @@ namespace UnityEngine
     /// <summary>How Animation.Play treats the clips already playing.</summary>
     public enum PlayMode
     {
-        StopSameLayer = 0,
         StopAll = 4,
     }
 
-    /// <summary>A legacy animation player: it records the clip played (it plays until Stop).</summary>
+    /// <summary>A legacy animation player: it records the clip played.</summary>
     public class Animation : Behaviour
     {
         /// <summary>The clip last played (null before any).</summary>
         public string playedClip { get; private set; }
         public bool isPlaying { get; private set; }
 
-        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
         public bool Play(string animation, PlayMode mode)
         {
             playedClip = animation;
@@ -111,7 +84,6 @@ namespace UnityEngine
             return true;
         }
         public bool IsPlaying(string name) { return isPlaying && playedClip == name; }
-        public void Stop() { isPlaying = false; }
 
         protected internal override string ShownValue { get { return isPlaying ? playedClip : null; } }
     }
@@ -124,7 +96,6 @@ namespace UnityEngine
         public int playCount { get; private set; }
 
         public void Play() { isPlaying = true; playCount++; }
-        public void Stop() { isPlaying = false; }
     }
 
     /// <summary>A camera; screen and world coordinates are the same.</summary>

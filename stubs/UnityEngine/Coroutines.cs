@@ -35,21 +35,12 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !m_Predicate(); } }
     }
 
-    /// <summary>Waits while the predicate is true.</summary>
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     /// <summary>An operation that finishes later (scene load, request); a coroutine can wait for it.</summary>
     public class AsyncOperation : YieldInstruction
     {
         private bool m_IsDone;
 
         public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_IsDone ? 1f : 0f; } }
         public event Action<AsyncOperation> completed;
 
         internal void Finish()
@@ -91,14 +82,6 @@ namespace UnityEngine
             s_Running.Add(co);
             Step(co);
             return co;
-        }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine co, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_Running.ToArray())
-            {
-                if (c.m_Owner == owner && (c == co || (routine != null && c.m_Routine == routine))) Finish(c);
-            }
         }
 
         internal static void StopAll(MonoBehaviour owner)

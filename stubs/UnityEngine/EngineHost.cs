@@ -131,9 +131,6 @@ namespace UnityEngine
         /// <summary>Calls OnApplicationFocus(focus) on every live behaviour that declares it.</summary>
         public static void ApplicationFocus(bool focus) { Lifecycle.SendToAll(true, focus); }
 
-        /// <summary>Calls OnApplicationPause(paused) on every live behaviour that declares it.</summary>
-        public static void ApplicationPause(bool paused) { Lifecycle.SendToAll(false, paused); }
-
         internal static void AddLog(string line)
         {
             lock (s_LogLock) Log.Add(line);

@@ -22,12 +22,7 @@ namespace UnityEngine
         /// <summary>Scene of a root object (children use their root's).</summary>
         internal SceneManagement.Scene m_Scene;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type type in components) AddComponent(type);
-        }
 
         internal GameObject(string name, bool asset)
         {
@@ -78,16 +73,6 @@ namespace UnityEngine
             List<T> list = new List<T>();
             foreach (Component c in m_Components) if (c is T && !c.m_Destroyed) list.Add((T)(object)c);
             return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        /// <summary>Self first, then children depth first; inactive objects only when asked.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            if (all.Length > 0) return all[0];
-            return m_Placeholder && (includeInactive || activeInHierarchy) ? GetComponent<T>() : default(T);
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

@@ -24,8 +24,6 @@ namespace UnityEngine
 
         /// <summary>Starts routine; its first step runs at once. Null (with an error logged) on an inactive object.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
-        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine, null); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, null, routine); }
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
         internal static void Register(MonoBehaviour mb) { s_All.Add(mb); }

@@ -11,48 +11,13 @@ namespace UnityEngine
     /// <summary>A multipart form: text fields and files.</summary>
     public class WWWForm
     {
-        private readonly string m_Boundary = "----form" + Guid.NewGuid().ToString("N");
         private readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
         private readonly List<KeyValuePair<string, KeyValuePair<string, byte[]>>> m_Files = new List<KeyValuePair<string, KeyValuePair<string, byte[]>>>();
 
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
         public void AddBinaryData(string fieldName, byte[] contents, string fileName)
         {
             m_Files.Add(new KeyValuePair<string, KeyValuePair<string, byte[]>>(fieldName, new KeyValuePair<string, byte[]>(fileName, contents ?? new byte[0])));
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=" + m_Boundary } }; }
-        }
-
-        /// <summary>The multipart/form-data body.</summary>
-        public byte[] data
-        {
-            get
-            {
-                MemoryStream body = new MemoryStream();
-                foreach (KeyValuePair<string, string> entry in m_Fields)
-                {
-                    Write(body, "--" + m_Boundary + "\r\nContent-Disposition: form-data; name=\"" + entry.Key + "\"\r\n\r\n" + entry.Value + "\r\n");
-                }
-                foreach (KeyValuePair<string, KeyValuePair<string, byte[]>> file in m_Files)
-                {
-                    Write(body, "--" + m_Boundary + "\r\nContent-Disposition: form-data; name=\"" + file.Key + "\"; filename=\"" + file.Value.Key
-                        + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
-                    body.Write(file.Value.Value, 0, file.Value.Value.Length);
-                    Write(body, "\r\n");
-                }
-                Write(body, "--" + m_Boundary + "--\r\n");
-                return body.ToArray();
-            }
-        }
-
-        private static void Write(MemoryStream stream, string text)
-        {
-            byte[] bytes = Encoding.UTF8.GetBytes(text);
-            stream.Write(bytes, 0, bytes.Length);
         }
     }
 }
@@ -78,7 +43,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         internal byte[] m_Data;
-        public byte[] data { get { return m_Data; } }
         /// <summary>The body as UTF-8 text.</summary>
         public string text { get { return m_Data == null ? null : Encoding.UTF8.GetString(m_Data); } }
         internal virtual void Received(byte[] body) { m_Data = body; }
@@ -87,28 +51,6 @@ namespace UnityEngine.Networking
 
     /// <summary>Keeps the answer's body in memory.</summary>
     public class DownloadHandlerBuffer : DownloadHandler { }
-
-    /// <summary>Keeps the answer's body as a texture.</summary>
-    public class DownloadHandlerTexture : DownloadHandler
-    {
-        public Texture2D texture { get; private set; }
-        internal override void Received(byte[] body)
-        {
-            base.Received(body);
-            texture = new Texture2D(2, 2);
-            texture.LoadImage(body);
-        }
-        public static Texture2D GetContent(UnityWebRequest www) { DownloadHandlerTexture h = www.downloadHandler as DownloadHandlerTexture; return h != null ? h.texture : null; }
-    }
-
-    /// <summary>Makes texture requests.</summary>
-    public static class UnityWebRequestTexture
-    {
-        public static UnityWebRequest GetTexture(string uri)
-        {
-            return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET) { downloadHandler = new DownloadHandlerTexture() };
-        }
-    }
 
     /// <summary>The send of a request; it is done as soon as SendWebRequest returns.</summary>
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -124,7 +66,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
 
         /// <summary>How a request ended.</summary>
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
@@ -133,22 +74,11 @@ namespace UnityEngine.Networking
         private readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() }; }
 
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            UnityWebRequest request = new UnityWebRequest(uri, kHttpVerbPOST) { downloadHandler = new DownloadHandlerBuffer() };
-            request.uploadHandler = new UploadHandlerRaw(formData.data);
-            foreach (KeyValuePair<string, string> header in formData.headers) request.SetRequestHeader(header.Key, header.Value);
-            return request;
-        }
-
         public string url { get; set; }
         public string method { get; set; }
-        /// <summary>Seconds; 0 = 100 s.</summary>
-        public int timeout { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public long responseCode { get; private set; }
@@ -159,14 +89,6 @@ namespace UnityEngine.Networking
         public ulong downloadedBytes { get; private set; }
 
         public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
-
-        public string GetResponseHeader(string name)
-        {
-            string value;
-            return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out value) ? value : null;
-        }
-
-        private Dictionary<string, string> m_ResponseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -203,7 +125,7 @@ namespace UnityEngine.Networking
                 {
                     message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
                 }
-                using (CancellationTokenSource cancel = new CancellationTokenSource(TimeSpan.FromSeconds(timeout > 0 ? timeout : 100)))
+                using (CancellationTokenSource cancel = new CancellationTokenSource(TimeSpan.FromSeconds(100)))
                 using (HttpResponseMessage response = s_Client.Send(message, cancel.Token))
                 {
                     responseCode = (long)response.StatusCode;
@@ -213,9 +135,6 @@ namespace UnityEngine.Networking
                         response.Content.ReadAsStream(cancel.Token).CopyTo(buffer);
                         body = buffer.ToArray();
                     }
-                    m_ResponseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers) m_ResponseHeaders[h.Key] = string.Join(", ", h.Value);
-                    foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers) m_ResponseHeaders[h.Key] = string.Join(", ", h.Value);
                     downloadedBytes = (ulong)body.Length;
                     if (downloadHandler != null) downloadHandler.Received(body);
                     if (responseCode >= 400)

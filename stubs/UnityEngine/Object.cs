@@ -28,7 +28,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
 
         public override bool Equals(object other) { return other is Object ? this == (Object)other : other == null && m_Destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
@@ -59,22 +58,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Instantiate(original, position, rotation, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T clone = (T)Cloner.Instantiate(original, parent, false);
-            GameObject go = clone as GameObject ?? (clone is Component ? ((Component)(Object)clone).gameObject : null);
-            if (go != null)
-            {
-                go.transform.position = position;
-                go.transform.rotation = rotation;
-            }
-            return clone;
-        }
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false); }
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false); }
 
         /// <summary>The first live object of type T in the loaded scenes, or null.</summary>
         public static T FindObjectOfType<T>() where T : Object

@@ -15,21 +15,12 @@ namespace UnityEngine
         private static Dictionary<string, object> s_Values;
         private static string s_Path;
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue)
         {
             object value;
             return Values().TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object value;
-            return Values().TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
-        }
-
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue)
         {
             object value;
@@ -37,7 +28,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static bool HasKey(string key) { return Values().ContainsKey(key); }

@@ -14,11 +14,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle, string name) { m_Handle = handle; m_Name = name; }
 
         public string name { get { return m_Name; } }
-        public int handle { get { return m_Handle; } }
-        public bool IsValid() { return m_Handle != 0; }
 
-        public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
         public bool Equals(Scene other) { return m_Handle == other.m_Handle; }
         public override bool Equals(object other) { return other is Scene && Equals((Scene)other); }
         public override int GetHashCode() { return m_Handle; }
@@ -89,7 +85,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
         internal static void KeepRoot(GameObject go) { if (s_Roots.Contains(go)) go.m_Scene = s_Keep; }
-        internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
 
         /// <summary>The live root objects: the loaded scene's and the kept ones.</summary>
         internal static List<GameObject> LiveRoots()

@@ -15,11 +15,7 @@ namespace UnityEngine
 
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return s_DeltaTime; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static int frameCount { get { return s_FrameCount; } }
-        public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
 
         internal static void Advance(float dt)
         {
@@ -63,7 +59,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
         internal static void PressKey(KeyCode key) { s_PendingKeys.Add(key); }
-        internal static void PressMouse(int button, Vector3 position) { s_PendingButtons.Add(button); s_MousePosition = position; }
 
         /// <summary>Frame start: what was pressed since the last frame is "down" during this one.</summary>
         internal static void BeginFrame()
@@ -101,12 +96,6 @@ namespace UnityEngine
         {
             return maxExclusive <= minInclusive ? minInclusive : s_Random.Next(minInclusive, maxExclusive);
         }
-        /// <summary>A float in [minInclusive, maxInclusive].</summary>
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (float)s_Random.NextDouble() * (maxInclusive - minInclusive);
-        }
-        public static float value { get { return (float)s_Random.NextDouble(); } }
 
         internal static void ResetAll() { InitState(DefaultSeed); }
     }
