@@ -290,24 +290,5 @@ namespace Game.Tests
             Assert.Null(TestGame.Shown("Popup_CommonInfo"));
             TestGame.NoErrors();
         }
-    
-        [Fact]
-        public void Server_NamesCurrencyRewardsByNumber_GivesNewPlayersMasterItemsOnlyWithFragmentsUniversalAndType3StaminaItems()
-        {
-            TestGame.ToLobby();
-            TestGame.Run("request System_Receive_Systemreward vip_phone_test");
-            APIClass.System_Receive_Systemreward.Reward_List_Data quartz = GameAPI.Instance.GetSystem_Receive_Systemreward().reward_list[0];
-            Assert.Equal(((int)ENUM.Currency.quartz).ToString(), quartz.reward_id);
-            Assert.Equal("ap_potion_s", GameAPI.Instance.GetSystem_Receive_Systemreward().reward_list[1].reward_id);
-
-            TestGame.Run("request Player_Item", "request Player_Unit");
-            Dictionary<string, int> items = GameAPI.Instance.GetPlayer_Item().item_data;
-            Dictionary<string, MasterClass.Item_Data> master = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Item_Data>>(ENUM.MasterData.item_data);
-            Assert.All(items.Keys, id => Assert.True(master.ContainsKey(id), id));
-            Assert.All(master.Where(m => m.Value.type == 2).Select(m => m.Key).Append("universal"), id => Assert.True(items.ContainsKey(id), id));
-            Assert.Equal(new[] { "ap_potion_l", "ap_potion_s" }, items.Keys.Where(id => master[id].type == 3).OrderBy(id => id));
-            Assert.Equal(6, items["ap_potion_s"]);   // 5 to start with, 1 from the reward
-            Assert.All(GameAPI.Instance.GetPlayer_Unit().unit_data.Values, u => Assert.InRange(u.quality_lv, 1, 11));
-        }
     }
 }

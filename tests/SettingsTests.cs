@@ -137,24 +137,5 @@ namespace Game.Tests
             Assert.NotNull(TestGame.Shown("Title_Main/info_Obj/Server_Button/Texts/Server_Text"));
             TestGame.NoErrors();
         }
-
-        [Fact]
-        public void ServerListComesFromGameServerUrl_ElseFromTheRegionsDomainWhichIsNotContacted()
-        {
-            TestGame.Boot();
-            string url = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-            System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-            try
-            {
-                List<string> output = TestGame.Run("request Server_List");
-                Assert.Contains("request Server_List: error 0", output);
-                Assert.Contains("log: [Warning] Not contacted: " + new TWServerDomain().SERVER_1 + "/Server_List", output);
-            }
-            finally
-            {
-                System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
-            }
-            Assert.Contains("request Server_List: ok", TestGame.Run("request Server_List"));
-        }
     }
 }

@@ -89,20 +89,13 @@ public class DownloadManager : MonoBehaviourSingleton<DownloadManager>
 
 	private IEnumerator DownloadPicture(string url, Image target, UnityAction onFinished)
 	{
-		if (IsReachable(url))
+		using (UnityWebRequest request = UnityWebRequest.Get(url))
 		{
-			using (UnityWebRequest request = UnityWebRequest.Get(url))
+			yield return request.SendWebRequest();
+			if (request.result != UnityWebRequest.Result.Success)
 			{
-				yield return request.SendWebRequest();
-				if (request.result != UnityWebRequest.Result.Success)
-				{
-					Debug.LogWarning("Picture download failed: " + url + " " + request.error);
-				}
+				Debug.LogWarning("Picture download failed: " + url + " " + request.error);
 			}
-		}
-		else
-		{
-			yield return null;
 		}
 		if (target != null)
 		{
@@ -112,21 +105,6 @@ public class DownloadManager : MonoBehaviourSingleton<DownloadManager>
 		{
 			onFinished();
 		}
-	}
-
-	/// <summary>
-	/// An http(s) url whose host is not a documentation address (RFC 5737 networks, RFC 2606
-	/// ".example" names), which no network answers.
-	/// </summary>
-	private static bool IsReachable(string url)
-	{
-		System.Uri uri;
-		if (!url.StringCheck() || !System.Uri.TryCreate(url, System.UriKind.Absolute, out uri) || (uri.Scheme != "http" && uri.Scheme != "https"))
-		{
-			return false;
-		}
-		string host = uri.Host;
-		return !(host.StartsWith("192.0.2.") || host.StartsWith("198.51.100.") || host.StartsWith("203.0.113.") || host == "example" || host.EndsWith(".example"));
 	}
 
 	private static string FileName(string url)
