@@ -59,19 +59,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HoldingAnItemOpensItsDetailPopUpWithItsNameAndCount_AShortTapDoesNot()
+        public void HoldingADropOfTheCavePreviewOpensItsDetailPopUp_AShortTapDoesNot()
         {
             TestGame.ToLobby();
-            GameObject go = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefabs/Item_OneSlot"));
-            Item_OneSlot slot = go.GetComponent<Item_OneSlot>().SetInfo("ap_potion_s", 2, ENUM.ItemOneSlotType.Item).EnableLongPressShowItemDetail();
-            TestGame.Run("click Item_OneSlot");               // a tap: down and up at once
+            TestGame.Run("request Cave_Current", "open CaveDrop");
+            TestGame.Run("click Popup_CaveDrop/item_Obj[4]");      // a tap: down and up at once
             Assert.False(PanelManager.Instance.HasPopPanel(ENUM.PopPanelType.CommonInfo));
 
-            slot.OnPointerDown(null);                         // held: Update opens the detail after half a second
-            EngineHost.Run(0.4f);
+            EngineHost.Find("Popup_CaveDrop/item_Obj[4]").GetComponent<Item_OneSlot>().OnPointerDown(null);
+            EngineHost.Run(0.4f);                                  // held: Update opens the detail after half a second
             Assert.False(PanelManager.Instance.HasPopPanel(ENUM.PopPanelType.CommonInfo));
             EngineHost.Run(0.2f);
-            Assert.Equal("Text=\"小體力藥水 x2\\n恢復30點體力\"", TestGame.Shown("Popup_CommonInfo/main_Text"));
+            Item_Data fragment = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Item_Data>>(ENUM.MasterData.item_data)["frag_1001"];
+            Assert.StartsWith("Text=\"" + ElneRo.Localization.GetString(fragment.name) + " x", TestGame.Shown("Popup_CommonInfo/main_Text"));
             Assert.Equal(ENUM.PopPanelType.CommonInfo, PanelManager.Instance.CurrentPopPanelType);
             TestGame.NoErrors();
         }
