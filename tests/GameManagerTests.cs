@@ -47,9 +47,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InputLock_HoldsWhileAPanelWaitsTheBackKeyCoolsOrALockIsSet()
+        public void InputLock_HoldsWhileARequestIsOutAPanelWaitsTheBackKeyCoolsOrALockIsSet()
         {
             TestGame.Boot();
+            Assert.False(GM.IsButtonLocked);
+
+            GameAPI.Instance.System_Nowtime(null);    // out until the next frame
+            Assert.True(GM.IsButtonLocked);
+            EngineHost.Frame();
             Assert.False(GM.IsButtonLocked);
 
             PanelManager.Instance.ShowPanel(ENUM.GamePanelType.Title, 0.3f);

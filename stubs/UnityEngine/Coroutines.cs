@@ -128,7 +128,6 @@ namespace UnityEngine
                 object yielded = top.Current;
                 if (yielded is IEnumerator) { co.m_Stack.Push((IEnumerator)yielded); continue; }
                 if (yielded is Coroutine && ((Coroutine)yielded).m_Done) continue;
-                if (yielded is AsyncOperation && ((AsyncOperation)yielded).isDone) continue;
                 if (top is CustomYieldInstruction) yielded = null;
                 Wait(co, yielded);
                 return;
@@ -158,8 +157,8 @@ namespace UnityEngine
             if (wait is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
             if (wait is Coroutine) return ((Coroutine)wait).m_Done;
-            if (wait is AsyncOperation) return ((AsyncOperation)wait).isDone;
             if (co.m_WaitFrame >= Time.frameCount) return false;
+            if (wait is AsyncOperation) return ((AsyncOperation)wait).isDone;
             if (wait is WaitForSeconds) return Time.s_Time >= co.m_ResumeAt - 1e-6;
             return true;
         }
