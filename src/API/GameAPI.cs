@@ -71,7 +71,6 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 	private string m_PlatformID = string.Empty;
 	private string m_Token = string.Empty;
 	private string m_Session = string.Empty;
-	private string m_MasterVersion = string.Empty;
 	private int m_ABVersion;
 	private int m_QueryCount;
 	private bool m_IsBatching;
@@ -91,11 +90,6 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 	public int ABVersion
 	{
 		get { return m_ABVersion; }
-	}
-
-	public string MasterVersion
-	{
-		get { return m_MasterVersion; }
 	}
 
 	#region settings
@@ -134,7 +128,6 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 
 	public void SetMasterVersion(string version)
 	{
-		m_MasterVersion = version;
 	}
 
 	public void SetAssetBundleVersion(int version)

@@ -3,21 +3,19 @@ using ENUM;
 namespace CLASS
 {
 	/// <summary>
-	/// One reward or drop: id, kind, count and (for equipment) level.
+	/// One reward or drop: id, kind and count.
 	/// </summary>
 	public class ItemInfo
 	{
 		public string id;
 		public ItemOneSlotType type;
 		public int count;
-		public int lv;
 
 		public ItemInfo(string rewardId, ItemOneSlotType type, int quantity, int lv)
 		{
 			this.id = rewardId;
 			this.type = type;
 			this.count = quantity;
-			this.lv = lv;
 		}
 	}
 }

@@ -9,11 +9,6 @@ namespace ENUM
 		Normal = 1,
 		Elite = 2,
 		Daily1 = 991,
-		Daily2 = 992,
-		Daily3 = 993,
-		Daily4 = 994,
-		Daily5 = 995,
-		Daily6 = 996,
-		Daily7 = 997
+		Daily2 = 992
 	}
 }

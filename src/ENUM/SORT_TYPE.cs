@@ -5,8 +5,6 @@ namespace ENUM
 	/// </summary>
 	public enum SORT_TYPE
 	{
-		Level = 1,
-		Star = 2,
-		Power = 3
+		Level = 1
 	}
 }

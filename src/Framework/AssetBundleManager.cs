@@ -8,7 +8,7 @@ using Spine.Unity;
 
 /// <summary>
 /// Character, background and UI art from the asset bundles. The bundles are encrypted and are
-/// not part of this build: Init only keeps its arguments, nothing is ever downloaded, and each
+/// not part of this build: Init does nothing, nothing is ever downloaded, and each
 /// loader gives the target a blank texture named by the asset's path, activates the target and
 /// calls back on the next frame, as a bundle load would.
 /// </summary>
@@ -17,21 +17,13 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
 	public delegate void UpdateCheckDelegate(float totalSize);
 	public delegate void DownloadProgressDelegate(float completedSize, float totalSize, float speed);
 
-	private string m_Version;
 	private Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
-	public string Version
-	{
-		get { return m_Version; }
-	}
-
 	/// <summary>
-	/// Sets the bundle version to load; the bundle key and IV are not kept, as nothing is
-	/// decrypted in this build.
+	/// Would set the bundle version, key and IV; nothing is downloaded or decrypted in this build.
 	/// </summary>
 	public void Init(string key, string iv, string version)
 	{
-		m_Version = version;
 	}
 
 	/// <summary>

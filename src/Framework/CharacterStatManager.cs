@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using ElneRo;
 
 /// <summary>
-/// Stats of the player's units, taken from their unit data (level, star, quality, power as the
-/// server computes it). Values are cached per unit; Init drops every cached value and
+/// Stats of the player's units, taken from their unit data (power as the server computes
+/// it). Values are cached per unit; Init drops every cached value and
 /// ShouldCheckPower the value of one unit, so the next read takes the current unit data.
 /// </summary>
 public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
@@ -13,10 +13,6 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 	/// </summary>
 	public class Stat_Data
 	{
-		public string unitId;
-		public int lv;
-		public int star_lv;
-		public int quality_lv;
 		public int power;
 	}
 
@@ -38,12 +34,8 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 	public Stat_Data ConvertToData(string unitId, APIClass.Player_Unit.Unit_Data unit)
 	{
 		Stat_Data stats = new Stat_Data();
-		stats.unitId = unitId;
 		if (unit != null)
 		{
-			stats.lv = unit.lv;
-			stats.star_lv = unit.star_lv;
-			stats.quality_lv = unit.quality_lv;
 			stats.power = Utility.LoadInt(unit.power);
 		}
 		return stats;

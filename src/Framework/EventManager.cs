@@ -9,8 +9,6 @@ public class EventManager : MonoBehaviourSingleton<EventManager>
 {
 	private const string FINISHED_KEY = "Event_";
 
-	private bool m_IsPrepared;
-
 	/// <summary>
 	/// True while an event plays: never, as no event script exists.
 	/// </summary>
@@ -21,16 +19,10 @@ public class EventManager : MonoBehaviourSingleton<EventManager>
 
 	/// <summary>
 	/// Prepares the event data before the tables scene; there are no event tables to read in
-	/// this build, so this only marks the manager ready.
+	/// this build, so this does nothing.
 	/// </summary>
 	public void GetEventMasterData()
 	{
-		m_IsPrepared = true;
-	}
-
-	public bool IsPrepared
-	{
-		get { return m_IsPrepared; }
 	}
 
 	public bool IsEventFinished(string eventKey)

@@ -29,8 +29,6 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	/// </summary>
 	public Dictionary<string, int> oldAreaStarDic = new Dictionary<string, int>();
 
-	private string m_StageId = string.Empty;
-
 	private CLASS.StageInfo m_LastEnteredStageInfo;
 
 	private APIClass.System_Get_Banner m_BigBannerData;
@@ -107,7 +105,6 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 
 	public void SetStageID(string stageId)
 	{
-		m_StageId = stageId;
 	}
 
 	/// <summary>

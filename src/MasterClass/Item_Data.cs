@@ -2,7 +2,7 @@ namespace MasterClass
 {
 	/// <summary>
 	/// Row of item_data (key = item id). type: 1 material, 2 character fragment, 3 stamina
-	/// potion (effect_value = stamina restored), 4 equipment, 5 universal fragment, 6 artifact.
+	/// potion, 4 equipment, 5 universal fragment, 6 artifact.
 	/// abandon 3 = usable from the bag.
 	/// </summary>
 	public class Item_Data
@@ -13,7 +13,5 @@ namespace MasterClass
 		public int quality;
 		public int type;
 		public int abandon;
-		public int effect_value;
-		public int sale_price;
 	}
 }
