@@ -397,15 +397,7 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 
 		if (onNotification != null)
 		{
-			try
-			{
-				onNotification(json);
-			}
-			catch (Exception e)
-			{
-				// A broken push must not keep the caller's callback from running.
-				Debug.LogError(e.ToString());
-			}
+			onNotification(json);
 		}
 
 		if (errorCode == 0)

@@ -204,22 +204,16 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	/// <summary>
-	/// Paid and free quartz together (the quartz query's balances, else the player's quartz).
+	/// Paid and free quartz together (the quartz query's balances).
 	/// </summary>
 	public int GetPlayerTotalQuartz()
 	{
-		APIClass.Player_Query_Quartz quartz = GameAPI.Instance.GetPlayer_Query_Quartz();
-		if (quartz != null && quartz.quartz_data != null)
+		int total = 0;
+		foreach (int value in GameAPI.Instance.GetPlayer_Query_Quartz().quartz_data.Values)
 		{
-			int total = 0;
-			foreach (int value in quartz.quartz_data.Values)
-			{
-				total += value;
-			}
-			return total;
+			total += value;
 		}
-		APIClass.Player_Me me = GameAPI.Instance.GetPlayer_Me();
-		return me != null && me.user_data != null ? Convert.ToInt32(me.user_data.quartz) : 0;
+		return total;
 	}
 
 	private MasterClass.Item_Data GetItemMaster(string itemId)

@@ -23,6 +23,7 @@ public class LoadingTable : MonoBehaviour
 		GameAPI api = MonoBehaviourSingleton<GameAPI>.Instance;
 		api.SetStart();
 		api.Player_Me();
+		api.Player_Query_Quartz();
 		api.Player_Unit(null, true);
 		api.Player_Party(null, true);
 		api.Player_Item(null, true);
