@@ -212,13 +212,12 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 		Send(calls, true);
 	}
 
-	private Call Request(string method, Dictionary<string, object> parameters, Type resultType, OnCallback callback, bool showError, object userData, Action<object> keep = null)
+	private void Request(string method, Dictionary<string, object> parameters, Type resultType, OnCallback callback, bool showError, object userData, Action<object> keep = null)
 	{
 		Call call = new Call();
 		call.method = method;
 		call.parameters = parameters ?? new Dictionary<string, object>();
 		call.resultType = resultType;
-		// Given here, not set on the returned call: the answer may already be in when Request returns.
 		call.keep = keep ?? (result => m_Results[method] = result);
 		call.callback = callback;
 		call.showError = showError;
@@ -232,7 +231,6 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 		{
 			Send(new List<Call> { call }, false);
 		}
-		return call;
 	}
 
 	private void Send(List<Call> calls, bool isBatch)

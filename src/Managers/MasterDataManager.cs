@@ -20,11 +20,10 @@ public class MasterDataManager : MonoBehaviourSingleton<MasterDataManager>
 		CONST.MASTER_DATA_SELDOM
 	};
 
-	private Dictionary<ENUM.MasterData, object> m_Tables = new Dictionary<ENUM.MasterData, object>();
-
-	private Dictionary<ENUM.MasterData, string> m_TableFiles = new Dictionary<ENUM.MasterData, string>();
-
-	private Dictionary<ENUM.MasterData, string> m_TableTexts = new Dictionary<ENUM.MasterData, string>();
+	/// <summary>
+	/// Each table read, with the part of the parsed file it was read from.
+	/// </summary>
+	private Dictionary<ENUM.MasterData, KeyValuePair<JToken, object>> m_Tables = new Dictionary<ENUM.MasterData, KeyValuePair<JToken, object>>();
 
 	private Dictionary<string, string> m_FileTexts = new Dictionary<string, string>();
 
@@ -37,31 +36,23 @@ public class MasterDataManager : MonoBehaviourSingleton<MasterDataManager>
 	/// </summary>
 	public T GetMaster_Data<T>(ENUM.MasterData key, List<ENUM.MasterData> resetList = null)
 	{
-		object table;
-		string fileName;
-		if (m_TableFiles.TryGetValue(key, out fileName) && ObscuredPrefs.GetString(fileName, string.Empty) != m_TableTexts[key])
+		JToken token = FindTable(key.ToString());
+		if (token == null)
 		{
-			m_Tables.Remove(key);
+			return default(T);
 		}
-
-		if (!m_Tables.TryGetValue(key, out table))
+		KeyValuePair<JToken, object> table;
+		if (!m_Tables.TryGetValue(key, out table) || table.Key != token)
 		{
-			JToken token = FindTable(key.ToString(), out fileName);
-			if (token == null)
-			{
-				return default(T);
-			}
-			table = token.ToObject<T>();
+			table = new KeyValuePair<JToken, object>(token, token.ToObject<T>());
 			m_Tables[key] = table;
-			m_TableFiles[key] = fileName;
-			m_TableTexts[key] = m_FileTexts[fileName];
 		}
 
 		if (resetList != null && !resetList.Contains(key))
 		{
 			resetList.Add(key);
 		}
-		return (T)table;
+		return (T)table.Value;
 	}
 
 	/// <summary>
@@ -76,13 +67,11 @@ public class MasterDataManager : MonoBehaviourSingleton<MasterDataManager>
 		foreach (ENUM.MasterData key in list)
 		{
 			m_Tables.Remove(key);
-			m_TableFiles.Remove(key);
-			m_TableTexts.Remove(key);
 		}
 		list.Clear();
 	}
 
-	private JToken FindTable(string tableName, out string tableFile)
+	private JToken FindTable(string tableName)
 	{
 		foreach (string fileName in MASTER_FILES)
 		{
@@ -90,11 +79,9 @@ public class MasterDataManager : MonoBehaviourSingleton<MasterDataManager>
 			JToken token;
 			if (file != null && file.TryGetValue(tableName, out token))
 			{
-				tableFile = fileName;
 				return token;
 			}
 		}
-		tableFile = null;
 		return null;
 	}
 
