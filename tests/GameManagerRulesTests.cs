@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -17,35 +16,21 @@ namespace Game.Tests
 {
     /// <summary>
     /// GameManager's jobs 10-17 (rewards, text checks, stage entry, unlocks, go-to links, formulas,
-    /// save file, server calls with local state), driven as their callers drive them. The server
-    /// keeps one player (one platform account) for the whole run, so no test expects a fresh one.
+    /// save file, server calls with local state), driven as their callers drive them.
     /// </summary>
     public class GameManagerRulesTests
     {
         private static GameManager Gm { get { return GameManager.Instance; } }
-
-        private static APIClass.Player_Me.User_Data Me { get { return GameAPI.Instance.GetPlayer_Me().user_data; } }
 
         private static bool Popup(string type)
         {
             return TestGame.Shown("Popup_" + type) != null;
         }
 
-        /// <summary>Runs frames until the last call's requests are answered.</summary>
-        private static void Settle()
-        {
-            Host.Settle();
-        }
-
         /// <summary>Another device creates a player on server 1 (a friend); returns its uid.</summary>
         private static string NewFriend()
         {
-            using (HttpClient http = new HttpClient())
-            {
-                string body = "{\"platform_id\":\"friend_" + Guid.NewGuid().ToString("N") + "\",\"params\":{\"serverId\":\"1\"}}";
-                string answer = http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "Player_Create", new StringContent(body)).Result.Content.ReadAsStringAsync().Result;
-                return (string)JObject.Parse(answer)["uid"];
-            }
+            return (string)TestGame.ServerCall("Player_Create", "friend_" + Guid.NewGuid().ToString("N"), new JObject { ["serverId"] = "1" })["uid"];
         }
 
         [Fact]
@@ -53,11 +38,11 @@ namespace Game.Tests
         {
             TestGame.ToLobby();
             Gm.ShowCommonObtain(new CLASS.ItemInfo[0]);
-            Settle();
+            Host.Settle();
             Assert.False(Popup("CommonObtain"));
 
             Gm.ShowCommonObtain(new[] { new CLASS.ItemInfo("gold", ENUM.ItemOneSlotType.Currency, 100, 0), new CLASS.ItemInfo("ap_potion_s", ENUM.ItemOneSlotType.Item, 2, 0) });
-            Settle();
+            Host.Settle();
             Assert.True(Popup("CommonObtain"));
             Assert.Equal(new[] { "gold", "ap_potion_s" }, DataManager.Instance.commonObtainItemInfoArray.Select(i => i.id));
             TestGame.Run("key escape");
@@ -65,22 +50,22 @@ namespace Game.Tests
 
             // Binding failed: nothing is claimed.
             API.SimulateVipBind(false);
-            Settle();
+            Host.Settle();
             Assert.False(Popup("CommonObtain"));
 
-            long quartz = Me.quartz;
+            long quartz = TestGame.Me.quartz;
             API.SimulateVipBind(true);
-            Settle();
+            Host.Settle();
             Assert.True(Popup("CommonObtain"));
             Assert.Equal(2, DataManager.Instance.commonObtainItemInfoArray.Length);
-            Assert.Equal(quartz + 50, Me.quartz);
+            Assert.Equal(quartz + 50, TestGame.Me.quartz);
             TestGame.Run("key escape");
 
             // Already received (903): no pop-up, no change.
             API.SimulateVipBind(true);
-            Settle();
+            Host.Settle();
             Assert.False(Popup("CommonObtain"));
-            Assert.Equal(quartz + 50, Me.quartz);
+            Assert.Equal(quartz + 50, TestGame.Me.quartz);
             TestGame.NoErrors();
         }
 
@@ -119,18 +104,18 @@ namespace Game.Tests
             TestGame.ToLobby();
             // Elite 1-2: an elite stage to clear and level 5, both listed (no helper test reaches them).
             Gm.TryOpenStageConfirm("201002");
-            Settle();
+            Host.Settle();
             Assert.Equal("Text=\"需先通關菁英1-1 森林入口・菁英\\n需要玩家等級5\"", TestGame.Shown("Toast/Toast_Text"));
             Assert.False(Popup("EnterStageConfirm"));
 
             Gm.TryOpenStageConfirm("main_0101");
-            Settle();
+            Host.Settle();
             Assert.True(Popup("EnterStageConfirm"));
 
             int stars = DataManager.Instance.GetAreaStarCount("1");
             DataManager.Instance.oldAreaStarDic["1"] = -1;
             Gm.SetLastEnterStageInfoAndGotoBattle("main_0102");
-            Settle();
+            Host.Settle();
             Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
             Assert.Equal(stars, DataManager.Instance.oldAreaStarDic["1"]);
             Assert.Equal("main_0102", DataManager.Instance.GetLastEnteredStageInfo().stageId);
@@ -145,7 +130,7 @@ namespace Game.Tests
             int clicks = 0;
             Assert.Equal(10, Gm.CheckUIActive(lobby.Find("arena_btn").gameObject, go => clicks++, ENUM.UI_ACTIVE_TYPE.PlayerLeague));
             Assert.Equal(1, Gm.CheckUIActive(lobby.Find("cave_btn").gameObject, go => clicks += 10, ENUM.UI_ACTIVE_TYPE.SevanaCave));
-            Settle();
+            Host.Settle();
             Assert.Equal("Text=\"Lv.10開放\"", TestGame.Shown("GameLobby_Main/arena_btn/unLockTip/Tip_Text"));
             Assert.Null(TestGame.Shown("GameLobby_Main/cave_btn/unLockTip"));
 
@@ -161,22 +146,22 @@ namespace Game.Tests
         {
             TestGame.ToLobby();
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.CHALLENGE, "1");   // arena, level 10
-            Settle();
+            Host.Settle();
             Assert.Equal("Text=\"鬥技場Lv.10開放\"", TestGame.Shown("Toast/Toast_Text"));
             EngineHost.Run(2f);
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.PRACTICE, "5");    // walk, level 30
-            Settle();
+            Host.Settle();
             Assert.Equal("Text=\"散步Lv.30開放\"", TestGame.Shown("Toast/Toast_Text"));
 
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.CHALLENGE, "4");   // cave, level 1
-            Settle();
+            Host.Settle();
             Assert.Equal(ENUM.GamePanelType.Cave, GamePanelManager.Instance.CurrentPanel.type);
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.STORE, "1");
-            Settle();
+            Host.Settle();
             Assert.Equal(ENUM.GamePanelType.Shop, GamePanelManager.Instance.CurrentPanel.type);
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.MEMBER, "4");      // bond, level 1
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.BUY_AP, "0");
-            Settle();
+            Host.Settle();
             Assert.True(Popup("Relationship"));
             Assert.True(Popup("BuyAp"));
             TestGame.Run("key escape", "key escape");
@@ -184,7 +169,7 @@ namespace Game.Tests
             // Issue 16.1: the closed travelling shop toasts the translated text, not the key.
             EngineHost.Run(2f);
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.STORE, "6");
-            Settle();
+            Host.Settle();
             Assert.Equal("Text=\"旅行商人尚未出現\"", TestGame.Shown("Toast/Toast_Text"));
 
             // Every 10th stage win opens it; the lobby then refetches the shop and the link opens it.
@@ -193,17 +178,17 @@ namespace Game.Tests
             if (DataManager.Instance.GetStageStarCount("main_0101") == 0)
             {
                 Gm.Player_Stage_Victory(new[] { 1, 1, 1 }, 100);
-                Settle();
+                Host.Settle();
             }
             for (int i = 0; i < 10 && !DataManager.Instance.shouldGetTravelShopDataInGameLobby; i++)
             {
                 Gm.Player_Stage_sweep("main_0101", 1);
-                Settle();
+                Host.Settle();
             }
             Assert.True(DataManager.Instance.shouldGetTravelShopDataInGameLobby);
             TestGame.Run("request Player_Shop_Info 6");
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.STORE, "6");
-            Settle();
+            Host.Settle();
             Assert.Equal(ENUM.GamePanelType.TravelShop, GamePanelManager.Instance.CurrentPanel.type);
             TestGame.NoErrors();
         }
@@ -264,33 +249,33 @@ namespace Game.Tests
             TestGame.ToLobby();
             TestGame.Run("request Player_Item");
             string friend = NewFriend();
-            int ap = Me.ap;
+            int ap = TestGame.Me.ap;
             Gm.Friend_Receiveap(friend);
-            Settle();
-            Assert.Equal(ap + 5, Me.ap);
+            Host.Settle();
+            Assert.Equal(ap + 5, TestGame.Me.ap);
             Gm.Friend_Receiveap(friend);                                        // once a day (904)
             Gm.Friend_Receiveap(GameAPI.Instance.GetLogin().uid);               // not from oneself (604)
-            Settle();
-            Assert.Equal(ap + 5, Me.ap);
+            Host.Settle();
+            Assert.Equal(ap + 5, TestGame.Me.ap);
 
             bool won = false;
             Gm.Player_Stage_Victory(new[] { 1, 1, 1 }, 100, () => won = true);
-            Settle();
+            Host.Settle();
             Assert.True(won);
 
             bool swept = false;
             Gm.Player_Stage_sweep("201002", 1, () => swept = true);              // not cleared (801)
-            Settle();
+            Host.Settle();
             Assert.False(swept);
 
-            long gold = Me.gold;
+            long gold = TestGame.Me.gold;
             var before = GameAPI.Instance.GetPlayer_Item().item_data.ToDictionary(e => e.Key, e => e.Value);
             Gm.Player_Stage_sweep("main_0101", 2, () => swept = true);
-            Settle();
+            Host.Settle();
             Assert.True(swept);
             var loot = GameAPI.Instance.GetPlayer_Stage_Sweep().stage_loot.SelectMany(l => l).ToList();
             Assert.Equal(4, loot.Count);
-            Assert.Equal(gold + loot.Where(l => l.reward_type == 1).Sum(l => l.quantity), Me.gold);
+            Assert.Equal(gold + loot.Where(l => l.reward_type == 1).Sum(l => l.quantity), TestGame.Me.gold);
             foreach (var item in loot.Where(l => l.reward_type == 2).GroupBy(l => l.reward_id))
             {
                 int had;
@@ -306,21 +291,21 @@ namespace Game.Tests
         {
             TestGame.ToLobby();
             Gm.System_Get_Big_Banner();
-            Settle();
+            Host.Settle();
             Assert.Equal(new[] { "big_1", "big_2", "big_3" }, DataManager.Instance.GetTodayNeedToShowbigBannerIdList());
             Assert.EndsWith("banner/big_2.png", DataManager.Instance.GetBigBannerData().banner_data["big_2"].url);
 
             // Small banners: the latest end time of those running.
             bool done = false;
             Gm.System_Get_Small_Banner(() => done = true);
-            Settle();
+            Host.Settle();
             Assert.True(done);
             Assert.Equal(GameAPI.Instance.GetSystem_Get_Banner().banner_data.Values.Max(b => b.end_time), Gm.GetSmallBannerEndTime());
             Assert.True(Gm.GetSmallBannerEndTime() > Utility.GetUtcTimestamp());
 
             // Lobby icons: the latest end, first_topup and icons without an end left out.
             Gm.GetEvent_Lobby_Icon_List();
-            Settle();
+            Host.Settle();
             var icons = GameAPI.Instance.GetEvent_Lobby_Icon_List().lobby_icons;
             Assert.True(icons.ContainsKey("first_topup"));
             Assert.Equal(icons.Where(i => i.Key != "first_topup").Max(i => i.Value.end_at), Gm.GetLobbyIconEndTime());
@@ -340,15 +325,15 @@ namespace Game.Tests
             // First purchase: shown once, only when flagged for this player and the server says so.
             TestGame.Run("request Event_Firstv2_Transaction");
             Gm.CheckShowNewFirstPurchsePopup();
-            Settle();
+            Host.Settle();
             Assert.False(Popup("NewFirstPurchase"));
             ObscuredPrefs.SetBool(CONST.Player_Perfs_Keys_Show_New_First_Purchase_Popup + CONST.Player_Uid, true);
             Gm.CheckShowNewFirstPurchsePopup();
-            Settle();
+            Host.Settle();
             Assert.True(Popup("NewFirstPurchase"));
             TestGame.Run("key escape");
             Gm.CheckShowNewFirstPurchsePopup();
-            Settle();
+            Host.Settle();
             Assert.False(Popup("NewFirstPurchase"));
             TestGame.NoErrors();
         }

@@ -13,8 +13,6 @@ namespace Game.Tests
     {
         private static GameManager GM { get { return GameManager.Instance; } }
 
-        private static APIClass.Player_Me.User_Data Me { get { return GameAPI.Instance.GetPlayer_Me().user_data; } }
-
         private static string Message()
         {
             return TestGame.Shown("CommonMessage/Message_Text");
@@ -197,16 +195,16 @@ namespace Game.Tests
         public void RefreshNotification_AStageVictoryUpdatesGoldExpAndStaminaAndFiresTheCallbacks()
         {
             TestGame.ToLobby();
-            int gold = Me.gold, ap = Me.ap, exp = Me.exp, level = Me.level;
+            int gold = TestGame.Me.gold, ap = TestGame.Me.ap, exp = TestGame.Me.exp, level = TestGame.Me.level;
             int golds = 0, aps = 0, exps = 0;
             GM.onGoldRefresh += () => golds++;
             GM.onApRefresh += () => aps++;
             GM.onPlayerExpRefresh += () => exps++;
 
             Assert.Equal("request Player_Stage_Victory: ok", TestGame.Run("request Player_Stage_Victory 1,1,1 100")[0]);
-            Assert.True(Me.gold > gold);
-            Assert.True(Me.ap < ap);
-            Assert.True(Me.exp != exp || Me.level != level);
+            Assert.True(TestGame.Me.gold > gold);
+            Assert.True(TestGame.Me.ap < ap);
+            Assert.True(TestGame.Me.exp != exp || TestGame.Me.level != level);
             Assert.Equal(level, GM.playerExpLvData.oldLv);
             Assert.Equal(1, golds);
             Assert.True(aps >= 1);
@@ -244,24 +242,24 @@ namespace Game.Tests
             GM.onStamina += t => shown = t;
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
-            Me.ap = Me.ap_max - 2;
-            Me.ap_surplus_timestamp = (int)now - 1;
+            TestGame.Me.ap = TestGame.Me.ap_max - 2;
+            TestGame.Me.ap_surplus_timestamp = (int)now - 1;
             EngineHost.Frame();
-            Assert.Equal(Me.ap_max - 1, Me.ap);
-            Assert.InRange(Me.ap_surplus_timestamp, now + Me.ap_restore_sec - 2, now + Me.ap_restore_sec + 2);
+            Assert.Equal(TestGame.Me.ap_max - 1, TestGame.Me.ap);
+            Assert.InRange(TestGame.Me.ap_surplus_timestamp, now + TestGame.Me.ap_restore_sec - 2, now + TestGame.Me.ap_restore_sec + 2);
             EngineHost.Frame();
-            Assert.Equal(Me.ap_max - 1, Me.ap);   // one point per interval
+            Assert.Equal(TestGame.Me.ap_max - 1, TestGame.Me.ap);   // one point per interval
 
-            Me.ap_surplus_timestamp = (int)now + 3725;
+            TestGame.Me.ap_surplus_timestamp = (int)now + 3725;
             EngineHost.Frame();
             Assert.Matches("^62:0[345]$", shown);
 
-            foreach (int start in new[] { Me.ap_max - 1, Me.ap_max + 30 })
+            foreach (int start in new[] { TestGame.Me.ap_max - 1, TestGame.Me.ap_max + 30 })
             {
-                Me.ap = start;
-                Me.ap_surplus_timestamp = 0;
+                TestGame.Me.ap = start;
+                TestGame.Me.ap_surplus_timestamp = 0;
                 EngineHost.Frame();
-                Assert.Equal(Math.Max(start, Me.ap_max), Me.ap);   // capped; above the cap stays
+                Assert.Equal(Math.Max(start, TestGame.Me.ap_max), TestGame.Me.ap);   // capped; above the cap stays
             }
         }
 
@@ -270,22 +268,22 @@ namespace Game.Tests
         {
             TestGame.ToLobby();
             API.Instance.RegisterLocalNotification("m", "t", 10);
-            int restore = Me.ap_restore_sec;
+            int restore = TestGame.Me.ap_restore_sec;
             long now = GM.ServerTime;
-            Me.ap = 0;
-            Me.ap_full_timestamp = now + 2 * restore + 100;
+            TestGame.Me.ap = 0;
+            TestGame.Me.ap_full_timestamp = now + 2 * restore + 100;
             EngineHost.ApplicationFocus(true);
-            Assert.Equal(Me.ap_max - 3, Me.ap);
-            Assert.Equal(now + 100, Me.ap_surplus_timestamp);
+            Assert.Equal(TestGame.Me.ap_max - 3, TestGame.Me.ap);
+            Assert.Equal(now + 100, TestGame.Me.ap_surplus_timestamp);
             Assert.Empty(API.Notifications);
             TestGame.Run("wait 1");
 
             // Full stamina: nothing to rebuild, but a switched platform account is still caught.
-            Me.ap = Me.ap_max;
+            TestGame.Me.ap = TestGame.Me.ap_max;
             GameAPI.Instance.SetPlatformID("someone_else");
             EngineHost.ApplicationFocus(true);
             TestGame.Run("wait 1");
-            Assert.Equal(Me.ap_max, Me.ap);
+            Assert.Equal(TestGame.Me.ap_max, TestGame.Me.ap);
             Assert.Contains(Localization.GetString("805020360"), Message());
         }
 
@@ -302,13 +300,13 @@ namespace Game.Tests
             string message = Localization.GetString("015000044");
 
             int noon = secondsUntil(12);
-            Me.ap_full_timestamp = GM.ServerTime + noon;
+            TestGame.Me.ap_full_timestamp = GM.ServerTime + noon;
             EngineHost.ApplicationFocus(false);
             Assert.Contains(API.Notifications, n => n.message == message && n.delaySeconds == noon);
 
             EngineHost.ApplicationFocus(true);
             Assert.Empty(API.Notifications);
-            Me.ap_full_timestamp = GM.ServerTime + secondsUntil(3);
+            TestGame.Me.ap_full_timestamp = GM.ServerTime + secondsUntil(3);
             EngineHost.ApplicationFocus(false);
             Assert.DoesNotContain(API.Notifications, n => n.message == message);
 

@@ -16,14 +16,6 @@ namespace Game.Tests
         private const string Rows = "Popup_NewSelectUnit/view/unitRoot_obj/";
         private const string Close = "click Popup_NewSelectUnit/view/close_btn";
 
-        private static T Spawn<T>(string name) where T : Component
-        {
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
-            go.name = name;
-            go.SetActive(true);
-            return go.GetComponent<T>();
-        }
-
         private static string Txt(string key)
         {
             return "Text=\"" + ElneRo.Localization.GetString(key) + "\"";
@@ -152,7 +144,7 @@ namespace Game.Tests
         {
             TestGame.ToLobby();
             TestGame.Run("open Party");
-            PartyFrame owned = Spawn<PartyFrame>("Card_1001"), ready = Spawn<PartyFrame>("Card_1004"), shortOf = Spawn<PartyFrame>("Card_1005");
+            PartyFrame owned = TestGame.Spawn<PartyFrame>("Card_1001"), ready = TestGame.Spawn<PartyFrame>("Card_1004"), shortOf = TestGame.Spawn<PartyFrame>("Card_1005");
             owned.SetFromPanel(ENUM.GamePanelType.Party, 0);
             owned.SetUnitInfo("1001", true);
             ready.SetFromPanel(ENUM.GamePanelType.Party, 4);
@@ -197,7 +189,7 @@ namespace Game.Tests
             GameAPI.Instance.GetExplore_Get_Explore_List().unit_id_list = new[] { "1003" };
             TestGame.Run("request Player_User_Info", "open SelectUnit");
             string clicked = null;
-            Unit_OneSlot inParty = Spawn<Unit_OneSlot>("Row_1001"), leader = Spawn<Unit_OneSlot>("Row_1002"), exploring = Spawn<Unit_OneSlot>("Row_1003");
+            Unit_OneSlot inParty = TestGame.Spawn<Unit_OneSlot>("Row_1001"), leader = TestGame.Spawn<Unit_OneSlot>("Row_1002"), exploring = TestGame.Spawn<Unit_OneSlot>("Row_1003");
             inParty.SetInfo("1001", 1, ENUM.SelectType.Unit, id => clicked = id);
             leader.SetInfo("1002", 1, ENUM.SelectType.Leader);
             exploring.SetInfo("1003", 1, ENUM.SelectType.Explore);

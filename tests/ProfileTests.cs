@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using CodeStage.AntiCheat.ObscuredTypes;
 using ElneRo;
@@ -14,23 +13,12 @@ namespace Game.Tests
     /// <summary>Profile, forging, fragments, character talk and the small helpers (issue 14).</summary>
     public class ProfileTests
     {
-        /// <summary>A call to that server as another client (platform account) makes it.</summary>
-        private static JObject Post(string method, string platformId, JObject param)
-        {
-            using (HttpClient http = new HttpClient())
-            {
-                JObject body = new JObject { ["platform_id"] = platformId, ["params"] = param };
-                return JObject.Parse(http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + method, new StringContent(body.ToString())).Result.Content.ReadAsStringAsync().Result);
-            }
-        }
-
         /// <summary>A live instance of the prefab part holding the script T (its Start has run).</summary>
         private static T Part<T>() where T : Component
         {
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
-            go.name = typeof(T).Name;
+            T part = TestGame.Spawn<T>(typeof(T).Name);
             EngineHost.Frame();
-            return go.GetComponent<T>();
+            return part;
         }
 
         private static APIClass.Player_Unit.Unit_Data Unit(string id)
@@ -101,8 +89,8 @@ namespace Game.Tests
         public void OtherPlayersProfile_ShowsTheirTeamWithoutEdits_UnknownUidOpensNothing()
         {
             TestGame.ToLobby();
-            string serverId = ((JObject)Post("Server_List", GameAPI.Instance.PlatformID, new JObject())["server_last_login"]).Properties().First().Name;
-            string other = (string)Post("Player_Create", "someone-else", new JObject { ["serverId"] = serverId })["uid"];
+            string serverId = ((JObject)TestGame.ServerCall("Server_List", GameAPI.Instance.PlatformID, new JObject())["server_last_login"]).Properties().First().Name;
+            string other = (string)TestGame.ServerCall("Player_Create", "someone-else", new JObject { ["serverId"] = serverId })["uid"];
             TestGame.Run("open PlayerInfo " + other);
             Assert.NotEqual("Text=\"玩家資訊\"", TestGame.Shown("Popup_PlayerInfo/title_text"));
             Assert.Null(TestGame.Shown("Popup_PlayerInfo/editName_btn"));

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The options pop-up and its setting sections: toggles, redeem codes, web login; the server-list address.</summary>
+    /// <summary>The options pop-up and its setting sections: toggles, redeem codes, web login.</summary>
     public class SettingsTests
     {
         private const string SETTING = "Popup_Setting/setting_obj/";

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using Example;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -68,6 +70,27 @@ namespace Game.Tests
                 if (trimmed.StartsWith(path + "  ")) return trimmed.Substring(path.Length + 2);
             }
             return null;
+        }
+
+        /// <summary>The player's cached data (GameAPI.GetPlayer_Me().user_data).</summary>
+        public static APIClass.Player_Me.User_Data Me { get { return GameAPI.Instance.GetPlayer_Me().user_data; } }
+
+        /// <summary>A live instance of the prefab holding the script T, named name.</summary>
+        public static T Spawn<T>(string name) where T : Component
+        {
+            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
+            go.name = name;
+            return go.GetComponent<T>();
+        }
+
+        /// <summary>A call to the game's server as another client (platform account) makes it.</summary>
+        public static JObject ServerCall(string method, string platformId, JObject param)
+        {
+            using (HttpClient http = new HttpClient())
+            {
+                JObject body = new JObject { ["platform_id"] = platformId, ["params"] = param };
+                return JObject.Parse(http.PostAsync(s_Server.BaseUrl + method, new StringContent(body.ToString())).Result.Content.ReadAsStringAsync().Result);
+            }
         }
 
         /// <summary>Fails on any exception a script raised during the run.</summary>
