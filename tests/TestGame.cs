@@ -46,11 +46,16 @@ namespace Game.Tests
             Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
-        /// <summary>Runs the command lines and returns everything they printed.</summary>
+        /// <summary>Runs the command lines and returns everything they printed; fails on a command that did nothing.</summary>
         public static List<string> Run(params string[] lines)
         {
             List<string> output = new List<string>();
-            foreach (string line in lines) output.AddRange(Host.Execute(line));
+            foreach (string line in lines)
+            {
+                List<string> printed = Host.Execute(line);
+                Assert.DoesNotContain(printed, p => p.StartsWith("no ") || p.StartsWith("unknown ") || p.StartsWith("usage:") || p.StartsWith("error:"));
+                output.AddRange(printed);
+            }
             return output;
         }
 

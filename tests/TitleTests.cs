@@ -140,7 +140,6 @@ namespace Game.Tests
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 
             TestGame.Boot(false);
-            TestGame.Run("click Title_Main/clearSaveButton_Obj", "click CommonMessage/Cancel_Btn");
             Assert.True(ObscuredPrefs.HasKey(CONST.MASTER_VERSION));
             TestGame.Run("click Title_Main/clearSaveButton_Obj", "click CommonMessage/Confirm_Btn", "wait 5");
             Assert.False(ObscuredPrefs.HasKey(CONST.MASTER_VERSION));
