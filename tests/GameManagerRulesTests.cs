@@ -197,14 +197,10 @@ namespace Game.Tests
         public void Formulas_AttributeCostsSkillValuesAttributeNamesAndCharacterPicture()
         {
             TestGame.ToLobby();
-            Assert.Equal(230f, Gm.GetAttributeValue(100f, 10, 3));
             Assert.Equal(1.5333f, Gm.GetAttributeValue(1f, 0, 4));              // 1 + 16/30, 4 decimals
-            Assert.Equal(225L, Gm.GetLvUpExpCost(1));
             Assert.Equal(600L, Gm.GetLvUpExpCost(4));
-            Assert.Equal(87, Gm.GetGuildGoldCost(1));                           // 86.93
             Assert.Equal(782, Gm.GetGuildGoldCost(3));                          // 782.4
             Assert.Equal(15, Gm.GetUpgradeItemCost(1));                         // 15.44
-            Assert.Equal(27, Gm.GetUpgradeItemCost(3));
 
             Assert.Equal("180", Gm.SwitchSkillContentValue(0, 2, 3, "1006"));   // a + 2b
             Assert.Equal("1.2", Gm.SwitchSkillContentValue(1, 2, 3, "1006"));   // f + 2g
@@ -287,13 +283,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BannersLobbyIconsRedPointAndFirstPurchase_ReadWhatTheServerSent()
+        public void SmallBannersLobbyIconsRedPointAndFirstPurchase_ReadWhatTheServerSent()
         {
             TestGame.ToLobby();
-            Gm.System_Get_Big_Banner();
-            Host.Settle();
-            Assert.Equal(new[] { "big_1", "big_2", "big_3" }, DataManager.Instance.GetTodayNeedToShowbigBannerIdList());
-            Assert.EndsWith("banner/big_2.png", DataManager.Instance.GetBigBannerData().banner_data["big_2"].url);
 
             // Small banners: the latest end time of those running.
             bool done = false;

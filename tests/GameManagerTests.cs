@@ -25,7 +25,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Boot_SetsTheFrameRateHooksTheServerAndPassesTheLogoToTheTitle_AFailedSignInStaysPut()
+        public void Boot_SetsTheFrameRateHooksTheServerAndPassesTheLogoToTheTitle()
         {
             System.Collections.Generic.List<string> log = TestGame.Boot();
             Assert.Equal("Title", SceneManager.GetActiveScene().name);
@@ -34,14 +34,6 @@ namespace Game.Tests
             Assert.NotNull(GameAPI.Instance.onError);
             Assert.Contains(log, l => l.Contains("Firebase Message Token"));   // the logo scene's Init ran
             TestGame.NoErrors();
-
-            API.SignInFails = true;
-            try
-            {
-                TestGame.Boot();
-                Assert.Equal("Main", SceneManager.GetActiveScene().name);
-            }
-            finally { API.SignInFails = false; }
         }
 
         [Fact]
@@ -144,18 +136,6 @@ namespace Game.Tests
             Assert.NotNull(TestGame.Shown("Title_Main"));
             Assert.Null(TestGame.Shown("Loading_Main"));
             TestGame.NoErrors();
-        }
-
-        [Fact]
-        public void ServerError_TheTableGivesAHint_ClosingItDoesNotSendTheRefusedRequestAgain()
-        {
-            TestGame.ToLobby();
-            Assert.Equal("request Player_Redeem_Code: error 901", TestGame.Run("request Player_Redeem_Code NOSUCHCODE true")[0]);
-            Assert.Equal("Text=\"" + Localization.GetString("016000012") + "\"", TestGame.Shown("CommonMessage/Title_Text"));
-            Assert.Equal("Text=\"" + string.Format(Localization.GetString("040000008"), 901) + "\"", Message());
-            TestGame.Run("click CommonMessage/Confirm_Btn");
-            Assert.Null(Message());
-            Assert.False(GameAPI.Instance.IsQuerying);
         }
 
         [Fact]

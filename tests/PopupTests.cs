@@ -71,6 +71,12 @@ namespace Game.Tests
             Assert.Equal("Text=\"1000\"", TestGame.Shown("Popup_CaveDrop/item_Obj[2]/count_text"));
             Assert.Equal("Image=\"icon_frag_1001\"", TestGame.Shown("Popup_CaveDrop/item_Obj[4]/icon_image"));
             Assert.False(Active("Popup_CaveDrop/item_Obj[5]"));
+            TestGame.Run("click Popup_CaveDrop/item_Obj[4]");      // a tap opens nothing; a hold of half a second does
+            Assert.False(PanelManager.Instance.HasPopPanel(ENUM.PopPanelType.CommonInfo));
+            EngineHost.Find("Popup_CaveDrop/item_Obj[4]").GetComponent<Item_OneSlot>().OnPointerDown(null);
+            EngineHost.Run(0.6f);
+            Assert.Equal(ENUM.PopPanelType.CommonInfo, PanelManager.Instance.CurrentPopPanelType);
+            PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.CommonInfo);
             TestGame.Run("click Popup_CaveDrop/confirm_Btn");
             Assert.Null(TestGame.Shown("Popup_CaveDrop"));
 

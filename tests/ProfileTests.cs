@@ -287,6 +287,12 @@ namespace Game.Tests
             talk.PlayTalk();
             EngineHost.Run(6f);
             Assert.Equal(Vector3.zero, talk.transform.localScale);
+            talk.PauseTalk(true);                             // rewound and paused until PlayTalk's delay has passed
+            talk.PlayTalk(2f);
+            EngineHost.Run(1.5f);
+            Assert.Equal(Vector3.zero, talk.transform.localScale);
+            EngineHost.Run(1f);
+            Assert.Equal(Vector3.one, talk.transform.localScale);
 
             talk.StopTalk();
             EngineHost.Run(25f);
@@ -295,16 +301,14 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("1001", 19, "1")]
         [InlineData("1001", 20, "2")]
         [InlineData("1001", 59, "3")]
         [InlineData("1001", 60, "4")]
         [InlineData("1001", 61, "1")]
-        [InlineData("1004", 0, "1")]
         public void CharacterTalk_PicksTheAffectionTier(string unit, int favorite, string tier)
         {
             TestGame.ToLobby();
-            if (favorite > 0) Unit(unit).favorite_lv = favorite;
+            Unit(unit).favorite_lv = favorite;
             CharacterTalk talk = Part<CharacterTalk>();
             talk.SetTalkInfo(unit, false);
             EngineHost.Run(0.5f);

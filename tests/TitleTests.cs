@@ -113,6 +113,11 @@ namespace Game.Tests
             Assert.NotEmpty(progress);
             Assert.All(progress, p => Assert.Matches("^Text=\"[0-9.,]+ KB/[0-9.,]+ KB\"$", p));
 
+            // Same saved data: nothing to download, straight to the lobby.
+            TestGame.Boot(false);
+            TestGame.Run(TOUCH);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
             // A changed table version: only that table is offered, with its size.
             TestGame.Boot(false);
             ObscuredPrefs.DeleteKey(CONST.MASTER_VERSION);
