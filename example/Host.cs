@@ -42,6 +42,8 @@ namespace Example
             EngineHost.FieldScripts["Popup_Setting.exchangeCode_obj"] = "ExchangeCode"; // the redeem section carries its script
             EngineHost.FieldParents["Popup_CaveFinish.itemLayoutObj"] = "itemSnap"; // the page template sits in the snap's pages
             EngineHost.InactiveFields.Add("Popup_CaveFinish.itemLayoutObj");           // a hidden template, not a page
+            EngineHost.InactiveFields.Add("Popup_ChoiceServer.server_text");           // hidden row template
+            EngineHost.InactiveFields.Add("Popup_CommonObtain.item_obj");              // hidden slot template
         }
 
         /// <summary>

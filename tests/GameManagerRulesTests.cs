@@ -41,12 +41,14 @@ namespace Game.Tests
             Host.Settle();
             Assert.False(Popup("CommonObtain"));
 
-            Gm.ShowCommonObtain(new[] { new CLASS.ItemInfo("gold", ENUM.ItemOneSlotType.Currency, 100, 0), new CLASS.ItemInfo("ap_potion_s", ENUM.ItemOneSlotType.Item, 2, 0) });
+            bool ok = false;
+            Gm.ShowCommonObtain(new[] { new CLASS.ItemInfo("gold", ENUM.ItemOneSlotType.Currency, 100, 0), new CLASS.ItemInfo("ap_potion_s", ENUM.ItemOneSlotType.Item, 2, 0) }, false, () => ok = true);
             Host.Settle();
-            Assert.True(Popup("CommonObtain"));
-            Assert.Equal(new[] { "gold", "ap_potion_s" }, DataManager.Instance.commonObtainItemInfoArray.Select(i => i.id));
-            TestGame.Run("key escape");
+            Assert.Equal("Text=\"100\"", TestGame.Shown("Popup_CommonObtain/gold/count_text"));
+            Assert.Equal("Image=\"icon_ap_potion_s\"", TestGame.Shown("Popup_CommonObtain/ap_potion_s/icon_image"));
+            TestGame.Run("click Popup_CommonObtain/ok_btn");
             Assert.False(Popup("CommonObtain"));
+            Assert.True(ok);
 
             // Binding failed: nothing is claimed.
             API.SimulateVipBind(false);
@@ -54,12 +56,14 @@ namespace Game.Tests
             Assert.False(Popup("CommonObtain"));
 
             long quartz = TestGame.Me.quartz;
+            TestGame.Run("request Player_Item");
+            int potions = DataManager.Instance.GetPlayerItem("ap_potion_s");
             API.SimulateVipBind(true);
             Host.Settle();
-            Assert.True(Popup("CommonObtain"));
-            Assert.Equal(2, DataManager.Instance.commonObtainItemInfoArray.Length);
+            Assert.Equal("Text=\"1\"", TestGame.Shown("Popup_CommonObtain/ap_potion_s/count_text"));
             Assert.Equal(quartz + 50, TestGame.Me.quartz);
-            TestGame.Run("key escape");
+            TestGame.Run("click Popup_CommonObtain/ok_btn");
+            Assert.Equal(potions + 1, DataManager.Instance.GetPlayerItem("ap_potion_s"));   // the cached items, refreshed on OK
 
             // Already received (903): no pop-up, no change.
             API.SimulateVipBind(true);
@@ -110,15 +114,14 @@ namespace Game.Tests
 
             Gm.TryOpenStageConfirm("main_0101");
             Host.Settle();
-            Assert.True(Popup("EnterStageConfirm"));
+            Assert.Equal("Text=\"森林入口\"", TestGame.Shown("Popup_EnterStageConfirm/name_text"));
 
             int stars = DataManager.Instance.GetAreaStarCount("1");
             DataManager.Instance.oldAreaStarDic["1"] = -1;
-            Gm.SetLastEnterStageInfoAndGotoBattle("main_0102");
-            Host.Settle();
+            TestGame.Run("click Popup_EnterStageConfirm/confirm_btn");
             Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
             Assert.Equal(stars, DataManager.Instance.oldAreaStarDic["1"]);
-            Assert.Equal("main_0102", DataManager.Instance.GetLastEnteredStageInfo().stageId);
+            Assert.Equal("main_0101", DataManager.Instance.GetLastEnteredStageInfo().stageId);
             TestGame.NoErrors();
         }
 

@@ -268,8 +268,11 @@ namespace Game.Tests
             TestGame.Run("open BuyAp");
             Assert.Equal("Text=\"0/2\"", TestGame.Shown("Popup_BuyAp/mainInfoObj/Exchange/Hint/Value_Text"));
             TestGame.Run("click Popup_BuyAp/chargeBtn");
-            Assert.NotNull(TestGame.Shown("Popup_VIPTips"));
+            Assert.Equal("Text=\"購買體力\"", TestGame.Shown("Popup_VIPTips/tips_text"));
             Assert.Equal(ap + 240, GameAPI.Instance.GetPlayer_Me().user_data.ap);
+            TestGame.Run("click Popup_VIPTips/confirm_btn");
+            Assert.Null(TestGame.Shown("Popup_VIPTips"));
+            Assert.Null(TestGame.Shown("Popup_BuyAp"));
             TestGame.NoErrors();
         }
 

@@ -55,9 +55,9 @@ namespace Game.Tests
             Assert.Equal("Text=\"1 Server 1\"", TestGame.Shown(SERVER_TEXT));
 
             TestGame.Run("click Title_Main/serverButton_Obj");
-            Assert.NotNull(TestGame.Shown("Popup_ChoiceServer"));
-            // The pop-up's own script is not in the project: hand the pick back as it does.
-            Host.FindObject("Title_Main").GetComponent<Title_Main>().UpdateServerInfo("2", "Server 2");
+            Assert.Equal("Text=\"1 Server 1\"", TestGame.Shown("Popup_ChoiceServer/1"));
+            TestGame.Run("click Popup_ChoiceServer/2");
+            Assert.Null(TestGame.Shown("Popup_ChoiceServer"));
             Assert.Equal("Text=\"2 Server 2\"", TestGame.Shown(SERVER_TEXT));
             TestGame.Run(TOUCH, "click AssetMessage/Confirm_Btn");
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
