@@ -91,6 +91,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FirstStartSizeDialogShowsTheShippedTextWithTheTotal_NextStartHasNone()
+        {
+            TestGame.Boot();
+            TestGame.Run(TOUCH);
+            double size = GameAPI.Instance.GetMaster_Version_V2().data_version.master_data.Values.Sum(d => d.size);
+            Assert.Equal("Text=\"需要下載" + (size / 1000).ToString("N2") + " KB的資料，是否繼續？\"", TestGame.Shown("AssetMessage/Message_Text"));
+            TestGame.Run("click AssetMessage/Confirm_Btn");
+            TestGame.Boot(false);
+            TestGame.Run(TOUCH);
+            Assert.Null(TestGame.Shown("AssetMessage"));
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
         public void SizeDialogCancelBringsTheButtonsBack_OkDownloadsWithProgress_OnlyChangedTablesNextTime()
         {
             TestGame.Boot();
@@ -132,7 +146,7 @@ namespace Game.Tests
             TestGame.Run(TOUCH);
             GameAPI.Instance.GetMaster_Version_V2().data_version.master_data["trans_data"].download_url += ".missing";
             TestGame.Run("click AssetMessage/Confirm_Btn");
-            Assert.Equal("Text=\"040000012\"", TestGame.Shown("CommonMessage/Message_Text"));
+            Assert.Equal("Text=\"下載失敗，請重新啟動遊戲\"", TestGame.Shown("CommonMessage/Message_Text"));
             TestGame.Run("click CommonMessage/Confirm_Btn", "wait 5");
             Assert.Equal("Title", SceneManager.GetActiveScene().name);
             Assert.Equal("Text=\"1 Server 1\"", TestGame.Shown(SERVER_TEXT));

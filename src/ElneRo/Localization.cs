@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Newtonsoft.Json;
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -7,12 +8,14 @@ namespace ElneRo
 {
 	/// <summary>
 	/// Texts by key from the translation table (JSON object key -> text): GameManager.TransData,
-	/// or the downloaded Trans_Data.txt in ObscuredPrefs while TransData is empty. A key missing
-	/// from the table shows as the key itself.
+	/// or the downloaded Trans_Data.txt in ObscuredPrefs while TransData is empty, or the shipped copy
+	/// (Resources/Trans_Data.txt beside the build) until one is downloaded. A key missing from the
+	/// table shows as the key itself.
 	/// </summary>
 	public static class Localization
 	{
 		private static string m_Source;
+		private static string m_Shipped;
 		private static Dictionary<string, string> m_Table = new Dictionary<string, string>();
 
 		public static string GetString(string key)
@@ -47,6 +50,10 @@ namespace ElneRo
 			if (string.IsNullOrEmpty(source))
 			{
 				source = ObscuredPrefs.GetString(CONST.TRANS_DATA);
+			}
+			if (string.IsNullOrEmpty(source))
+			{
+				source = m_Shipped ?? (m_Shipped = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", CONST.TRANS_DATA)));
 			}
 			if (!string.Equals(source, m_Source))
 			{
