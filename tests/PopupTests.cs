@@ -64,10 +64,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CaveDrop_ShowsTodaysFloorRewardsPlusTheFifthFloorExtra_ConfirmOrMaskCloses()
+        public void CaveDrop_ShowsTodaysFloorRewardsPlusTheFifthFloorExtra_InOrderWhenRefilled_ConfirmOrMaskCloses()
         {
             TestGame.ToLobby();
-            TestGame.Run("request Cave_Current", "open CaveDrop");
+            TestGame.Run("request Cave_Current", "open CaveDrop", "open CaveDrop");
             Assert.Equal("Text=\"1000\"", TestGame.Shown("Popup_CaveDrop/item_Obj[2]/count_text"));
             Assert.Equal("Image=\"icon_frag_1001\"", TestGame.Shown("Popup_CaveDrop/item_Obj[4]/icon_image"));
             Assert.False(Active("Popup_CaveDrop/item_Obj[5]"));

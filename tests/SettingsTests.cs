@@ -63,6 +63,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TitleMusicFollowsTheSavedSetting_ToggleClicksSoundOnlyWhileEffectsAreOn()
+        {
+            const string TOUCH = "click Title_Main/touchButton_Obj", OPTION_0 = "click Popup_Options/buttons_obj_0";
+            OpenOptions();
+            TestGame.Run(OPTION_0, "click " + SETTING + "se_btn", "click " + SETTING + "bgm_btn");
+
+            // Restarts: the title applies the saved music setting; with effects off a click sounds nothing.
+            TestGame.Boot(false);
+            Assert.Equal("AudioSource=\"bgmClip (muted)\"", TestGame.Shown("AudioManager"));
+            TestGame.Run(TOUCH, "open Options", OPTION_0, "click " + SETTING + "bgm_btn");
+            Assert.Equal("AudioSource=\"bgmClip\"", TestGame.Shown("AudioManager"));
+            TestGame.Boot(false);
+            Assert.Equal("AudioSource=\"bgmClip\"", TestGame.Shown("AudioManager"));
+            TestGame.Run(TOUCH, "open Options", OPTION_0, "click " + SETTING + "se_btn", "click " + SETTING + "bgm_btn");
+            Assert.Equal("AudioSource=\"bgmClip (muted)\"  AudioSource=\"sys_ui_con02\"", TestGame.Shown("AudioManager"));
+            TestGame.NoErrors();
+        }
+
+        [Fact]
         public void ClosingTheSettingPopupSendsTheNotificationFlagOnlyWhenItChanged()
         {
             OpenOptions();

@@ -4,8 +4,8 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Background music, sound effects and voices. The on/off settings live in ObscuredPrefs "BGM"
-/// and "Effect" (on by default). This build has no audio device: the manager keeps the voice
-/// that would play and outputs nothing.
+/// and "Effect" (on by default). Music and effects play through two AudioSources on the manager's
+/// object (the music one muted while the music is off); the manager keeps the voice that would play.
 /// </summary>
 public class AudioManager : MonoBehaviourSingleton<AudioManager>
 {
@@ -13,6 +13,8 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager>
 	private const string EFFECT_KEY = "Effect";
 
 	private string m_Voice;
+	private AudioSource m_BGM;
+	private AudioSource m_Effect;
 
 	/// <summary>
 	/// The voice that would be heard now.
@@ -29,9 +31,16 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager>
 		get { return ObscuredPrefs.GetBool(EFFECT_KEY, true); }
 	}
 
+	protected override void OnAwake()
+	{
+		m_BGM = gameObject.AddComponent<AudioSource>();
+		m_Effect = gameObject.AddComponent<AudioSource>();
+	}
+
 	public void EnableBGM(bool on)
 	{
 		ObscuredPrefs.SetBool(BGM_KEY, on);
+		m_BGM.mute = !on;
 	}
 
 	public void EnableEffect(bool on)
@@ -45,10 +54,17 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager>
 
 	public void PlayBGMFadeIn(AudioClip clip)
 	{
+		m_BGM.clip = clip;
+		m_BGM.Play();
 	}
 
 	public void PlayEffect(string seName)
 	{
+		if (IsEffectOn)
+		{
+			m_Effect.clip = Resources.Load<AudioClip>(seName);
+			m_Effect.Play();
+		}
 	}
 
 	/// <summary>

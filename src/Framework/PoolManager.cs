@@ -61,12 +61,13 @@ public class PoolManager : MonoBehaviourSingleton<PoolManager>
 	}
 
 	/// <summary>
-	/// A copy of template under the template's parent, appended to list; the caller activates it.
+	/// A copy of template, last under the template's parent, appended to list; the caller activates it.
 	/// </summary>
 	public GameObject SpawnInList(string tag, GameObject template, List<GameObject> list)
 	{
 		GameObject obj = Spawn(tag, template);
 		obj.transform.SetParent(template.transform.parent);
+		obj.transform.SetAsLastSibling();
 		list.Add(obj);
 		return obj;
 	}

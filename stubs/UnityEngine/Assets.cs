@@ -50,18 +50,19 @@ namespace UnityEngine
     /// <summary>A sound asset.</summary>
     public class AudioClip : Object { }
 
-    /// <summary>A sound player: it keeps the clip and volume and whether it was played.</summary>
+    /// <summary>A sound player: it keeps the clip, volume and mute and whether it was played.</summary>
     public class AudioSource : Behaviour
     {
         private float m_Volume = 1f;
 
         public AudioClip clip { get; set; }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
+        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null; }
 
-        protected internal override string ShownValue { get { return isPlaying && clip != null ? clip.name : null; } }
+        protected internal override string ShownValue { get { return isPlaying && clip != null ? clip.name + (mute ? " (muted)" : "") : null; } }
     }
 
     /// <summary>How Animation.Play treats the clips already playing.</summary>

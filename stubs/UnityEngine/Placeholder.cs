@@ -8,7 +8,8 @@ namespace UnityEngine
     /// <summary>
     /// Scenes and prefabs are not written: one loaded by name is a blank placeholder object holding
     /// the project's MonoBehaviour of that class name. Before a placeholder script's Awake, its unset
-    /// serialized object fields get blank child objects named after them.
+    /// serialized object fields get blank child objects named after them, and its sound fields blank
+    /// clips named after them.
     /// </summary>
     internal static class Placeholder
     {
@@ -61,7 +62,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Fills the unset serialized GameObject/Component fields of a game script on a placeholder.</summary>
+        /// <summary>Fills the unset serialized GameObject/Component/AudioClip fields of a game script on a placeholder.</summary>
         internal static void Fill(Component c)
         {
             Type type = c.GetType();
@@ -96,6 +97,7 @@ namespace UnityEngine
                             if (ft == typeof(GameObject) && EngineHost.FieldScripts.TryGetValue(t.Name + "." + field.Name, out script) && FindScript(script) != null) ((GameObject)field.GetValue(c)).GetComponent(FindScript(script));
                             if (EngineHost.InactiveFields.Contains(t.Name + "." + field.Name)) MakeChild(parent, field.Name).m_ActiveSelf = false;
                         }
+                        else if (ft == typeof(AudioClip)) field.SetValue(c, Resources.Load<AudioClip>(field.Name));
                     }
                 }
             }

@@ -118,6 +118,8 @@ namespace UnityEngine
             siblings.Insert(index < 0 ? 0 : index > siblings.Count ? siblings.Count : index, this);
         }
 
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
     }
 
