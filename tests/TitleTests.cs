@@ -91,25 +91,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FirstStartSizeDialogShowsTheShippedTextWithTheTotal_NextStartHasNone()
+        public void SizeDialogShowsTheTotal_CancelBringsTheButtonsBack_OkDownloadsWithProgress_OnlyChangedTablesNextTime()
         {
             TestGame.Boot();
             TestGame.Run(TOUCH);
-            double size = GameAPI.Instance.GetMaster_Version_V2().data_version.master_data.Values.Sum(d => d.size);
-            Assert.Equal("Text=\"需要下載" + (size / 1000).ToString("N2") + " KB的資料，是否繼續？\"", TestGame.Shown("AssetMessage/Message_Text"));
-            TestGame.Run("click AssetMessage/Confirm_Btn");
-            TestGame.Boot(false);
-            TestGame.Run(TOUCH);
-            Assert.Null(TestGame.Shown("AssetMessage"));
-            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        }
-
-        [Fact]
-        public void SizeDialogCancelBringsTheButtonsBack_OkDownloadsWithProgress_OnlyChangedTablesNextTime()
-        {
-            TestGame.Boot();
-            TestGame.Run(TOUCH);
-            Assert.NotNull(TestGame.Shown("AssetMessage/Message_Text"));
+            double total = GameAPI.Instance.GetMaster_Version_V2().data_version.master_data.Values.Sum(d => d.size);
+            Assert.Equal("Text=\"需要下載" + (total / 1000).ToString("N2") + " KB的資料，是否繼續？\"", TestGame.Shown("AssetMessage/Message_Text"));   // the shipped text before the download
             TestGame.Run("click AssetMessage/Cancel_Btn");
             Assert.NotNull(TestGame.Shown("Title_Main/buttons_Obj"));
             Assert.NotNull(TestGame.Shown(SERVER_TEXT));
