@@ -12,7 +12,7 @@ namespace Example
 {
     /// <summary>
     /// Plays Unity's part for the game: boots the first scene, runs frames and executes the typed
-    /// commands (click, type, drag, key, wait, show, open, request, quit). Tests call it directly.
+    /// commands (click, type, drag, key, wait, show, open, request, focus, quit). Tests call it directly.
     /// </summary>
     public static class Host
     {
@@ -42,6 +42,10 @@ namespace Example
             EngineHost.FieldScripts["Popup_Setting.exchangeCode_obj"] = "ExchangeCode"; // the redeem section carries its script
             EngineHost.FieldParents["Popup_CaveFinish.itemLayoutObj"] = "itemSnap"; // the page template sits in the snap's pages
             EngineHost.InactiveFields.Add("Popup_CaveFinish.itemLayoutObj");           // a hidden template, not a page
+            EngineHost.InactiveFields.Add("Popup_CaveDrop.item_Obj");                  // hidden slot templates
+            EngineHost.InactiveFields.Add("Popup_CaveBuffList.buff_Obj");
+            EngineHost.InactiveFields.Add("Popup_RecoverStamina.itemOneSlot_obj");
+            EngineHost.InactiveFields.Add("Popup_GachaInfo.item_Obj");
         }
 
         /// <summary>
@@ -82,6 +86,7 @@ namespace Example
                     case "show": output.AddRange(EngineHost.Show().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries)); break;
                     case "open": Open(rest, output); break;
                     case "request": Request(rest, output); break;
+                    case "focus": Focus(rest, output); break;
                     case "quit": QuitRequested = true; break;
                     default: output.Add("unknown command: " + command); break;
                 }
@@ -180,6 +185,17 @@ namespace Example
             float value;
             if (!float.TryParse(seconds, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) { output.Add("usage: wait <seconds>"); return; }
             EngineHost.Run(value);
+        }
+
+        /// <summary>focus &lt;true|false&gt;: the application's focus changes (a phone pausing or resuming it); prints the device's pending local notifications.</summary>
+        private static void Focus(string value, List<string> output)
+        {
+            bool focus;
+            if (!bool.TryParse(value, out focus)) { output.Add("usage: focus <true|false>"); return; }
+            EngineHost.ApplicationFocus(focus);
+            Settle();
+            output.Add("local notifications: " + ElneRo.API.Notifications.Count);
+            foreach (ElneRo.API.LocalNotification n in ElneRo.API.Notifications) output.Add("  in " + n.delaySeconds + "s: " + n.title + " " + n.message);
         }
 
         /// <summary>The object at the longest leading part of rest that is a path; the remainder goes to text.</summary>

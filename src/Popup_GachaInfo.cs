@@ -160,5 +160,6 @@ public class Popup_GachaInfo : GamePanel {
             PanelManager.Instance.GetPanelScript<GachaInfo_Main>(ENUM.GamePanelType.GachaInfo, ENUM.PanelType.Main).SetAutoScrol();
             PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.GachaInfo);
         }
+        else { SetNowTab(System.Array.IndexOf(tab_Objs, obj)); }
     }
 }

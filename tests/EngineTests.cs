@@ -63,10 +63,10 @@ namespace Game.Tests
         {
             TestGame.ToLobby();
             TestGame.Run("request Cave_Current", "open CaveDrop");
-            TestGame.Run("click Popup_CaveDrop/item_Obj[4]");      // a tap: down and up at once
+            TestGame.Run("click Popup_CaveDrop/item_Obj[3]");      // a tap: down and up at once
             Assert.False(PanelManager.Instance.HasPopPanel(ENUM.PopPanelType.CommonInfo));
 
-            EngineHost.Find("Popup_CaveDrop/item_Obj[4]").GetComponent<Item_OneSlot>().OnPointerDown(null);
+            EngineHost.Find("Popup_CaveDrop/item_Obj[3]").GetComponent<Item_OneSlot>().OnPointerDown(null);
             EngineHost.Run(0.4f);                                  // held: Update opens the detail after half a second
             Assert.False(PanelManager.Instance.HasPopPanel(ENUM.PopPanelType.CommonInfo));
             EngineHost.Run(0.2f);

@@ -172,7 +172,7 @@ namespace Game.Tests
             Host.Settle();
             Assert.Equal("Text=\"旅行商人尚未出現\"", TestGame.Shown("Toast/Toast_Text"));
 
-            // Every 10th stage win opens it; the lobby then refetches the shop and the link opens it.
+            // Every 10th stage win opens it; the lobby then refetches the shop, hints at it, and the link opens it.
             // (Other tests win stages of the same player: only a first win here when 1-1 is not cleared.)
             TestGame.Run("request Player_Stage");
             if (DataManager.Instance.GetStageStarCount("main_0101") == 0)
@@ -186,7 +186,9 @@ namespace Game.Tests
                 Host.Settle();
             }
             Assert.True(DataManager.Instance.shouldGetTravelShopDataInGameLobby);
-            TestGame.Run("request Player_Shop_Info 6");
+            TestGame.Run("open GamePanelType.GameLobby");
+            Assert.False(DataManager.Instance.shouldGetTravelShopDataInGameLobby);
+            Assert.NotNull(TestGame.Shown("GameLobby_Main/travelShopHint_obj"));
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.STORE, "6");
             Host.Settle();
             Assert.Equal(ENUM.GamePanelType.TravelShop, GamePanelManager.Instance.CurrentPanel.type);

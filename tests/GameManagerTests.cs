@@ -88,6 +88,7 @@ namespace Game.Tests
             Assert.Contains("[Quit]", EngineHost.Log);
 
             TestGame.ToLobby();
+            TestGame.Run("key escape");                                    // closes the big banners
             TestGame.Run("open GamePanelType.Party", "open BuyAp", "key escape");
             Assert.Null(TestGame.Shown("Popup_BuyAp"));
             Assert.NotNull(TestGame.Shown("Party_Main"));
@@ -171,6 +172,17 @@ namespace Game.Tests
             TestGame.Run("click CommonMessage/Confirm_Btn");
             Assert.NotNull(GameAPI.Instance.GetPlayer_Query_Buy_Ap());
             Assert.Null(Message());
+        }
+
+        [Fact]
+        public void LoadingBatchFailure_TheRetryDialogStaysUntilTheBatchGoesThrough()
+        {
+            TestGame.Boot();
+            TestGame.Run("click Title_Main/touchButton_Obj", "request SetURL http://127.0.0.1:1/", "click AssetMessage/Confirm_Btn", "wait 2");
+            Assert.Equal("LoadingTable", SceneManager.GetActiveScene().name);
+            Assert.NotNull(Message());
+            TestGame.Run("request SetURL " + Environment.GetEnvironmentVariable("GAME_SERVER_URL"), "click CommonMessage/Confirm_Btn");
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
@@ -301,10 +313,11 @@ namespace Game.Tests
 
             int noon = secondsUntil(12);
             TestGame.Me.ap_full_timestamp = GM.ServerTime + noon;
-            EngineHost.ApplicationFocus(false);
+            TestGame.Run("focus false");
             Assert.Contains(API.Notifications, n => n.message == message && n.delaySeconds == noon);
+            Assert.Contains(API.Notifications, n => n.message == Localization.GetString("015000082"));   // the event stamina pushes
 
-            EngineHost.ApplicationFocus(true);
+            TestGame.Run("focus true");
             Assert.Empty(API.Notifications);
             TestGame.Me.ap_full_timestamp = GM.ServerTime + secondsUntil(3);
             EngineHost.ApplicationFocus(false);

@@ -68,17 +68,17 @@ namespace Game.Tests
         {
             TestGame.ToLobby();
             TestGame.Run("request Cave_Current", "open CaveDrop");
-            Assert.Equal("Text=\"1000\"", TestGame.Shown("Popup_CaveDrop/item_Obj[2]/count_text"));
-            Assert.Equal("Image=\"icon_frag_1001\"", TestGame.Shown("Popup_CaveDrop/item_Obj[4]/icon_image"));
-            Assert.False(Active("Popup_CaveDrop/item_Obj[5]"));
+            Assert.Equal("Text=\"1000\"", TestGame.Shown("Popup_CaveDrop/item_Obj/count_text"));
+            Assert.Equal("Image=\"icon_frag_1001\"", TestGame.Shown("Popup_CaveDrop/item_Obj[3]/icon_image"));
+            Assert.False(Active("Popup_CaveDrop/item_Obj[4]"));
             TestGame.Run("click Popup_CaveDrop/confirm_Btn");
             Assert.Null(TestGame.Shown("Popup_CaveDrop"));
 
             WinCaveFights(4);
             TestGame.Run("request Cave_Current", "open CaveDrop");
-            Assert.Equal("Text=\"5000\"", TestGame.Shown("Popup_CaveDrop/item_Obj[2]/count_text"));
-            Assert.Equal("Image=\"icon_equip_sword\"", TestGame.Shown("Popup_CaveDrop/item_Obj[5]/icon_image"));
-            Assert.Equal("Text=\"Lv.5\"", TestGame.Shown("Popup_CaveDrop/item_Obj[5]/lv_text"));
+            Assert.Equal("Text=\"5000\"", TestGame.Shown("Popup_CaveDrop/item_Obj/count_text"));
+            Assert.Equal("Image=\"icon_equip_sword\"", TestGame.Shown("Popup_CaveDrop/item_Obj[4]/icon_image"));
+            Assert.Equal("Text=\"Lv.5\"", TestGame.Shown("Popup_CaveDrop/item_Obj[4]/lv_text"));
             TestGame.Run("click Popup_CaveDrop/mask_Obj");
             Assert.Null(TestGame.Shown("Popup_CaveDrop"));
             TestGame.NoErrors();
@@ -110,17 +110,17 @@ namespace Game.Tests
             TestGame.ToLobby();
             TestGame.Run("request Cave_Current", "open CaveBuffList");
             Assert.True(Active("Popup_CaveBuffList/noneBuffObj"));
-            Assert.False(Active("Popup_CaveBuffList/buff_Obj[2]"));
+            Assert.False(Active("Popup_CaveBuffList/buff_Obj"));
             TestGame.Run("click Popup_CaveBuffList/clost_Btn");
             Assert.Null(TestGame.Shown("Popup_CaveBuffList"));
 
             WinCaveFights(2);
             TestGame.Run("request Cave_Current", "open CaveBuffList");
             Assert.False(Active("Popup_CaveBuffList/noneBuffObj"));
-            Assert.Equal("Text=\"攻擊提升\"", TestGame.Shown("Popup_CaveBuffList/buff_Obj[2]/title_Text"));
-            Assert.Equal("Text=\"攻擊力提升1%\"", TestGame.Shown("Popup_CaveBuffList/buff_Obj[2]/effect_Text"));
-            Assert.Equal("Image=\"status_icon_p_def\"", TestGame.Shown("Popup_CaveBuffList/buff_Obj[3]/icon_Image"));
-            Assert.False(Active("Popup_CaveBuffList/buff_Obj[4]"));
+            Assert.Equal("Text=\"攻擊提升\"", TestGame.Shown("Popup_CaveBuffList/buff_Obj/title_Text"));
+            Assert.Equal("Text=\"攻擊力提升1%\"", TestGame.Shown("Popup_CaveBuffList/buff_Obj/effect_Text"));
+            Assert.Equal("Image=\"status_icon_p_def\"", TestGame.Shown("Popup_CaveBuffList/buff_Obj[2]/icon_Image"));
+            Assert.False(Active("Popup_CaveBuffList/buff_Obj[3]"));
             TestGame.Run("click Popup_CaveBuffList/bg_Obj");
             Assert.Null(TestGame.Shown("Popup_CaveBuffList"));
             TestGame.NoErrors();
@@ -193,11 +193,13 @@ namespace Game.Tests
             Assert.Equal("Text=\"艾琳碎片\"", TestGame.Shown("Popup_GachaInfo/item_Obj[9]/name_text"));
             Assert.Equal("Text=\"50\"", TestGame.Shown("Popup_GachaInfo/item_Obj[14]/item_slot/count_text"));
 
-            // The equipment tab (its toggle calls SetNowTab with its index; the prefab's wiring is not built here).
-            PanelManager.Instance.GetPopPanelScript<Popup_GachaInfo>(ENUM.PopPanelType.GachaInfo).SetNowTab((int)ENUM.GACHA_TAB_TYPE.Equip);
+            TestGame.Run("click Popup_GachaInfo/tab_Objs_2");   // equipment
             Assert.Equal("Image=\"icon_artifact_ring\"", TestGame.Shown("Popup_GachaInfo/item_Obj/item_slot/icon_image"));
             Assert.Equal("Image=\"icon_equip_sword\"", TestGame.Shown("Popup_GachaInfo/item_Obj[2]/item_slot/icon_image"));
             Assert.Null(TestGame.Shown("Popup_GachaInfo/item_Obj[3]/item_slot"));
+            TestGame.Run("click Popup_GachaInfo/tab_Objs_0");   // all
+            Assert.Equal("Image=\"icon_frag_1006\"", TestGame.Shown("Popup_GachaInfo/item_Obj[14]/item_slot/icon_image"));
+            Assert.Null(TestGame.Shown("Popup_GachaInfo/item_Obj[15]"));
 
             TestGame.Run("click Popup_GachaInfo/confirm_Obj");
             Assert.Null(TestGame.Shown("Popup_GachaInfo"));
@@ -205,10 +207,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BigBanners_OneAtATimeFromTheirUrls_NotTodayTicksAreSavedAndSkipThoseBanners()
+        public void BigBanners_TheLobbyShowsThemOneAtATimeFromTheirUrls_NotTodayTicksAreSavedAndSkipThoseBanners()
         {
             TestGame.ToLobby();
-            GameManager.Instance.System_Get_Big_Banner(() => PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.BigBanner));
             TestGame.Run("wait 1");
             Assert.Matches("^Image=\"http://127\\.0\\.0\\.1:\\d+/banner/big_1\\.png\"$", TestGame.Shown("Popup_BigBanner/bannerImage"));
             Assert.False(Active("Popup_BigBanner/loadingImage"));
@@ -222,12 +223,11 @@ namespace Game.Tests
             Assert.Equal("Text=\"關閉\"", TestGame.Shown("Popup_BigBanner/showNextBannerText"));
             TestGame.Run("click Popup_BigBanner/showNextBannerBtnObj");
             Assert.Null(TestGame.Shown("Popup_BigBanner"));
+            Assert.DoesNotContain(EngineHost.Log, l => l.Contains("Coroutine couldn't be started"));   // the loading dots ran
 
             // Same day, next lobby visit (after a restart too): big_1 is left out.
             TestGame.Boot(false);
-            TestGame.Run("click Title_Main/touchButton_Obj");
-            GameManager.Instance.System_Get_Big_Banner(() => PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.BigBanner));
-            TestGame.Run("wait 1");
+            TestGame.Run("click Title_Main/touchButton_Obj", "wait 1");
             Assert.EndsWith("/banner/big_2.png\"", TestGame.Shown("Popup_BigBanner/bannerImage"));
             Assert.Equal(new[] { "big_2", "big_3" }, DataManager.Instance.GetTodayNeedToShowbigBannerIdList());
             // The pictures come from the server itself.

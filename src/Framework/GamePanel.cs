@@ -18,18 +18,25 @@ public class GamePanel : MonoBehaviour
 	/// </summary>
 	public ENUM.PopPanelType popPanelType;
 
+	/// <summary>
+	/// True from the base In until Out.
+	/// </summary>
+	public bool IsIn { get; private set; }
+
 	public virtual void SetInfo(params object[] _data)
 	{
 	}
 
 	public virtual void In()
 	{
+		IsIn = true;
 		gameObject.SetActive(true);
 		OnIn();
 	}
 
 	public virtual void Out(UnityAction action = null)
 	{
+		IsIn = false;
 		OnOut();
 		gameObject.SetActive(false);
 		if (action != null)

@@ -325,7 +325,9 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 	}
 
 	/// <summary>
-	/// Opens the popup (or brings an open one to the top), gives it its data, then In.
+	/// Opens the popup (or brings an open one to the top), gives it its data, then In on the
+	/// active object, as a prefab is active once instantiated. A popup whose In waits (for an
+	/// answer, a picture) before its base In is hidden until then.
 	/// </summary>
 	public void ShowPopPanel(ENUM.PopPanelType type)
 	{
@@ -348,7 +350,9 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 			m_PopPanelInfo.Remove(type);
 			popup.SetInfo(data);
 		}
+		popup.gameObject.SetActive(true);
 		popup.In();
+		popup.gameObject.SetActive(popup.IsIn);
 	}
 
 	/// <summary>
