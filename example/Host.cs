@@ -26,8 +26,9 @@ namespace Example
         public static bool QuitRequested { get; private set; }
 
         /// <summary>
-        /// Lengths of the script array fields that the code indexes and that a blank placeholder would
-        /// leave empty ("Class.field" -> entries).
+        /// What the prefabs hold that the code can't show: lengths of the script array fields that the
+        /// code indexes and that a blank placeholder would leave empty ("Class.field" -> entries), where
+        /// blank children sit, the scripts they or a prefab of another name carry, and which are hidden.
         /// </summary>
         public static void Configure()
         {
@@ -39,6 +40,8 @@ namespace Example
             lengths["Popup_GachaInfo.tab_Objs"] = Enum.GetValues(typeof(ENUM.GACHA_TAB_TYPE)).Length;
             EngineHost.FieldParents["SelectUnitView.unitOneSlot_obj"] = "unitRoot_obj"; // the row template sits in the list root
             EngineHost.FieldParents["Member_Top.reChargeTime_Text"] = "ReChargeTime_Box"; // the countdown has its own box, hidden at full stamina
+            EngineHost.PrefabScripts["Equip_Top"] = "Member_Top";                     // the panels' top bar
+            EngineHost.InactiveFields.Add("Member_Top.GuildCoin_Obj");                 // shown on MythMonster only
             EngineHost.FieldScripts["Popup_Setting.exchangeCode_obj"] = "ExchangeCode"; // the redeem section carries its script
             EngineHost.FieldParents["Popup_CaveFinish.itemLayoutObj"] = "itemSnap"; // the page template sits in the snap's pages
             EngineHost.InactiveFields.Add("Popup_CaveFinish.itemLayoutObj");           // a hidden template, not a page

@@ -8,13 +8,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Party cards, the unit pickers, profile party slots and the top bar. Cards, old-picker rows and
-    /// the top bar are parts no shipped screen puts up, so the tests put them up as those screens would.
+    /// Party cards, the unit pickers, profile party slots and the top bar. Cards and old-picker rows
+    /// are parts no shipped screen puts up, so the tests put them up as those screens would.
     /// </summary>
     public class PartyTests
     {
         private const string Rows = "Popup_NewSelectUnit/view/unitRoot_obj/";
         private const string Close = "click Popup_NewSelectUnit/view/close_btn";
+        private const string Top = "Equip_Top/";
 
         private static string Txt(string key)
         {
@@ -236,53 +237,46 @@ namespace Game.Tests
         public void TopBar_ShowsCurrenciesAndTitlePerPanel_RefreshesAndActs_FadesOutFromFull()
         {
             TestGame.ToLobby();
-            string[] party = CONST.PanelInfoDict[ENUM.GamePanelType.Party], myth = CONST.PanelInfoDict[ENUM.GamePanelType.MythMonster];
-            Func<string[], string[]> withTop = parts => parts.Select(p => p == "Equip_Top" ? "Member_Top" : p).ToArray();
-            try
-            {
-                // In the game these panels' top part is the top bar.
-                CONST.PanelInfoDict[ENUM.GamePanelType.Party] = withTop(party);
-                CONST.PanelInfoDict[ENUM.GamePanelType.MythMonster] = withTop(myth);
-                TestGame.Run("open Party");
-                Assert.Equal("Text=\"10,000\"", TestGame.Shown("Member_Top/GoldAmount_Text"));
-                Assert.Equal("Text=\"300\"", TestGame.Shown("Member_Top/GemAmount_Text"));
-                Assert.Equal("Text=\"100\"", TestGame.Shown("Member_Top/SushiAmount_Text"));
-                Assert.Equal("Text=\" / 100\"", TestGame.Shown("Member_Top/SushiMax_Text"));
-                Assert.Null(TestGame.Shown("Member_Top/ReChargeTime_Box"));
-                Assert.Equal("RawImage=\"ui/title_team\"", TestGame.Shown("Member_Top/title_RawImage"));
+            TestGame.Run("open GamePanelType.Party");
+            Assert.Equal("Text=\"10,000\"", TestGame.Shown(Top + "GoldAmount_Text"));
+            Assert.Equal("Text=\"300\"", TestGame.Shown(Top + "GemAmount_Text"));
+            Assert.Equal("Text=\"100\"", TestGame.Shown(Top + "SushiAmount_Text"));
+            Assert.Equal("Text=\" / 100\"", TestGame.Shown(Top + "SushiMax_Text"));
+            Assert.Null(TestGame.Shown(Top + "ReChargeTime_Box"));
+            Assert.Null(TestGame.Shown(Top + "GuildCoin_Obj"));
+            Assert.Equal("RawImage=\"ui/title_team\"", TestGame.Shown(Top + "title_RawImage"));
 
-                TestGame.Run("request Player_Stage_Victory 3,3,3 100");
-                Assert.Equal("Text=\"10,300\"", TestGame.Shown("Member_Top/GoldAmount_Text"));
-                Assert.Equal("Text=\"94\"", TestGame.Shown("Member_Top/SushiAmount_Text"));
-                Assert.Matches("^Text=\"0[0-5]:[0-5][0-9]\"$", TestGame.Shown("Member_Top/ReChargeTime_Box/reChargeTime_Text"));
+            TestGame.Run("request Player_Stage_Victory 3,3,3 100");
+            Assert.Equal("Text=\"10,300\"", TestGame.Shown(Top + "GoldAmount_Text"));
+            Assert.Equal("Text=\"94\"", TestGame.Shown(Top + "SushiAmount_Text"));
+            Assert.Matches("^Text=\"0[0-5]:[0-5][0-9]\"$", TestGame.Shown(Top + "ReChargeTime_Box/reChargeTime_Text"));
 
-                TestGame.Run("open MythMonster");
-                Assert.Equal("RawImage=\"ui/title_myth_creature\"", TestGame.Shown("Member_Top/title_RawImage"));
-                Assert.NotNull(TestGame.Shown("Member_Top/GuildCoin_Obj"));
-                Assert.Null(TestGame.Shown("Member_Top/Gem_Obj"));
+            TestGame.Run("open MythMonster");
+            Assert.Equal("RawImage=\"ui/title_myth_creature\"", TestGame.Shown(Top + "title_RawImage"));
+            Assert.NotNull(TestGame.Shown(Top + "GuildCoin_Obj"));
+            Assert.Null(TestGame.Shown(Top + "Gem_Obj"));
 
-                TestGame.Run("click Member_Top/GetGold_Button", "click Member_Top/GetSushi_Button/PlusBtn_Image");
-                Assert.NotNull(TestGame.Shown("Popup_BuyGold"));
-                Assert.NotNull(TestGame.Shown("Popup_BuyAp"));
-                TestGame.Run("click Member_Top/Back_Btn");
-                Assert.Equal(ENUM.GamePanelType.Party, PanelManager.Instance.CurrentPanel.type);
+            TestGame.Run("click " + Top + "GetGold_Button", "click " + Top + "GetSushi_Button/PlusBtn_Image");
+            Assert.NotNull(TestGame.Shown("Popup_BuyGold"));
+            Assert.NotNull(TestGame.Shown("Popup_BuyAp"));
+            TestGame.Run("click " + Top + "Back_Btn");
+            Assert.Equal(ENUM.GamePanelType.Party, PanelManager.Instance.CurrentPanel.type);
 
-                Member_Top top = PanelManager.Instance.GetPanelScript<Member_Top>(ENUM.GamePanelType.Party, ENUM.PanelType.Top);
-                Image frame = top.TitleFrame_obj.GetComponent<Image>();
-                frame.color = Color.white;
-                EngineHost.Click(Example.Host.FindObject("Member_Top/GetGem_Button"));
-                EngineHost.Run(0.1f);
-                Assert.Equal(ENUM.GamePanelType.IAP, PanelManager.Instance.CurrentPanel.type);
-                Assert.Null(TestGame.Shown("Member_Top"));
-                Assert.InRange(frame.color.a, 0.01f, 0.99f);
-                TestGame.Run("wait 0.3");
-                Assert.Equal(0f, frame.color.a);
-            }
-            finally
-            {
-                CONST.PanelInfoDict[ENUM.GamePanelType.Party] = party;
-                CONST.PanelInfoDict[ENUM.GamePanelType.MythMonster] = myth;
-            }
+            TestGame.Run("click " + Top + "GetGem_Button");
+            Assert.Equal(ENUM.GamePanelType.IAP, PanelManager.Instance.CurrentPanel.type);
+            Assert.Equal("RawImage=\"ui/title_purchase\"", TestGame.Shown(Top + "title_RawImage"));
+
+            // Back to the lobby, whose top part is its own: the bar fades out.
+            Image frame = Example.Host.FindObject(Top + "TitleFrame_obj").GetComponent<Image>();
+            TestGame.Run("click " + Top + "Back_Btn");
+            frame.color = Color.white;
+            EngineHost.Click(Example.Host.FindObject(Top + "Back_Btn"));
+            EngineHost.Run(0.1f);
+            Assert.Equal(ENUM.GamePanelType.GameLobby, PanelManager.Instance.CurrentPanel.type);
+            Assert.Null(TestGame.Shown("Equip_Top"));
+            Assert.InRange(frame.color.a, 0.01f, 0.99f);
+            TestGame.Run("wait 0.3");
+            Assert.Equal(0f, frame.color.a);
             TestGame.NoErrors();
         }
     }

@@ -25,6 +25,9 @@ namespace UnityEngine
         /// <summary>"Class.field" -> class name of the project script that the prefab puts on that field's blank child.</summary>
         public static readonly Dictionary<string, string> FieldScripts = new Dictionary<string, string>();
 
+        /// <summary>Prefab or scene name -> class name of the project script it holds, where that is not its own name.</summary>
+        public static readonly Dictionary<string, string> PrefabScripts = new Dictionary<string, string>();
+
         /// <summary>"Class.field" of blank children that the prefab saves inactive (templates that copies are made from).</summary>
         public static readonly HashSet<string> InactiveFields = new HashSet<string>();
 

@@ -7,8 +7,9 @@ namespace UnityEngine
 {
     /// <summary>
     /// Scenes and prefabs are not written: one loaded by name is a blank placeholder object holding
-    /// the project's MonoBehaviour of that class name. Before a placeholder script's Awake, its unset
-    /// serialized object fields get blank child objects named after them.
+    /// the project's MonoBehaviour of that class name (or of the one EngineHost.PrefabScripts names for
+    /// it). Before a placeholder script's Awake, its unset serialized object fields get blank child
+    /// objects named after them.
     /// </summary>
     internal static class Placeholder
     {
@@ -46,7 +47,8 @@ namespace UnityEngine
             go.m_Placeholder = true;
             go.m_ActiveSelf = active;
             if (parent != null) go.transform.SetParent(parent, false);
-            Type script = FindScript(scriptName);
+            string held;
+            Type script = FindScript(EngineHost.PrefabScripts.TryGetValue(scriptName, out held) ? held : scriptName);
             if (script != null) go.AddComponent(script);
             return go;
         }
