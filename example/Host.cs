@@ -45,6 +45,12 @@ namespace Example
             EngineHost.FieldScripts["Popup_Setting.exchangeCode_obj"] = "ExchangeCode"; // the redeem section carries its script
             EngineHost.FieldParents["Popup_CaveFinish.itemLayoutObj"] = "itemSnap"; // the page template sits in the snap's pages
             EngineHost.InactiveFields.Add("Popup_CaveFinish.itemLayoutObj");           // a hidden template, not a page
+            EngineHost.FieldParents["PartyUnitSelect_Main.use_btn"] = "detail_obj";  // the use button sits in the detail frame
+            EngineHost.InactiveFields.Add("PartyUnitSelect_Main.detail_obj");          // closed until a card asks for it
+            EngineHost.InactiveFields.Add("PartyUnitSelect_Main.partyFrame_obj");      // the card template
+            EngineHost.FieldParents["PartyFrame.lockWord_Image"] = "lock_Obj";        // the lock's word goes with the lock
+            EngineHost.InactiveFields.Add("Popup_SelectUnit.unitOneSlot_obj");         // the row template
+            EngineHost.InactiveFields.UnionWith(new[] { "Unit_OneSlot.leaderIcon_obj", "Unit_OneSlot.bounsEffect_image", "Unit_OneSlot.bonus_text" }); // a row's marks, hidden until its state shows them
         }
 
         /// <summary>

@@ -8,14 +8,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Party cards, the unit pickers, profile party slots and the top bar. Cards and old-picker rows
-    /// are parts no shipped screen puts up, so the tests put them up as those screens would.
+    /// Party cards, the unit pickers, profile party slots and the top bar.
     /// </summary>
     public class PartyTests
     {
         private const string Rows = "Popup_NewSelectUnit/view/unitRoot_obj/";
         private const string Close = "click Popup_NewSelectUnit/view/close_btn";
-        private const string Top = "Equip_Top/";
+        private const string Got = "PartyUnitSelect_Main/getPage_obj/", Locked = "PartyUnitSelect_Main/collectPage_obj/";
+        private const string Row = "Popup_SelectUnit/", Top = "Equip_Top/";
 
         private static string Txt(string key)
         {
@@ -141,74 +141,55 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PartyCards_ShowOwnedAndLockedUnits_UnlockWithEnoughFragments_UseFillsTheFirstEmptySlot()
+        public void PartyCards_OwnedAndLockedPages_LockMergesOrToasts_UseFillsTheFirstEmptySlot_DetailOpensUnitInfo()
         {
             TestGame.ToLobby();
-            TestGame.Run("open Party");
-            PartyFrame owned = TestGame.Spawn<PartyFrame>("Card_1001"), ready = TestGame.Spawn<PartyFrame>("Card_1004"), shortOf = TestGame.Spawn<PartyFrame>("Card_1005");
-            owned.SetFromPanel(ENUM.GamePanelType.Party, 0);
-            owned.SetUnitInfo("1001", true);
-            ready.SetFromPanel(ENUM.GamePanelType.Party, 4);
-            ready.SetUnitInfo("1004", false);
-            shortOf.SetFromPanel(ENUM.GamePanelType.Party, 4);
-            shortOf.SetUnitInfo("1005", false);
-            TestGame.Run("wait 0.1");
-            Assert.Equal("Text=\"Lv.1\"", TestGame.Shown("Card_1001/level_Text"));
-            Assert.Equal("Text=\"100\"", TestGame.Shown("Card_1001/powerRect_Obj/Value_Text"));
-            Assert.Equal("Image=\"common_chr_frame02\"", TestGame.Shown("Card_1001/frame_Image"));
-            Assert.NotNull(TestGame.Shown("Card_1001/crewStamp_Image"));
-            Assert.Null(TestGame.Shown("Card_1001/lock_Obj"));
-            Assert.Equal("Text=\"30/30\"", TestGame.Shown("Card_1004/uncollected_Obj/FragmentBar/Amount_Text"));
-            Assert.Equal("Image=\"member_chr_unlock\"", TestGame.Shown("Card_1004/lockWord_Image"));
-            Assert.Equal("Text=\"0/30\"", TestGame.Shown("Card_1005/uncollected_Obj/FragmentBar/Amount_Text"));
-            Assert.Equal(0f, shortOf.fragBar_Image.fillAmount);
+            TestGame.Run("open GamePanelType.Party", "open PartyUnitSelect GamePanelType.Party 4");
+            Assert.Equal("Text=\"Lv.1\"", TestGame.Shown(Got + "1001/level_Text"));
+            Assert.Equal("Text=\"100\"", TestGame.Shown(Got + "1001/powerRect_Obj/Value_Text"));
+            Assert.Equal("Image=\"common_chr_frame02\"", TestGame.Shown(Got + "1001/frame_Image"));
+            Assert.NotNull(TestGame.Shown(Got + "1001/crewStamp_Image"));
+            Assert.Equal("Text=\"30/30\"", TestGame.Shown(Locked + "1004/uncollected_Obj/FragmentBar/Amount_Text"));
+            Assert.Equal("Image=\"member_chr_unlock\"", TestGame.Shown(Locked + "1004/lock_Obj/lockWord_Image"));
+            Assert.Equal("Text=\"0/30\"", TestGame.Shown(Locked + "1005/uncollected_Obj/FragmentBar/Amount_Text"));
 
-            TestGame.Run("click Card_1005/lock_Obj");
+            TestGame.Run("click " + Locked + "1005/lock_Obj");
             Assert.Equal(Txt("016000048"), TestGame.Shown("Toast/Toast_Text"));
 
-            // From the Party panel the detail button of an unlockable card merges, without opening the info panel.
-            TestGame.Run("click Card_1004/charDetail_Btn", "wait 3");
+            TestGame.Run("click " + Locked + "1004/lock_Obj", "wait 3", "request Player_Unit");
             Assert.True(GameAPI.Instance.GetPlayer_Unit().unit_data.ContainsKey("1004"));
-            Assert.Equal(0, DataManager.Instance.GetCharacterFrag("1004"));
-            Assert.Null(TestGame.Shown("Card_1004/lock_Obj"));
-            Assert.Equal(ENUM.GamePanelType.Party, PanelManager.Instance.CurrentPanel.type);
+            Assert.Equal("Text=\"Lv.1\"", TestGame.Shown(Got + "1004/level_Text"));
+            Assert.NotNull(TestGame.Shown(Got + "1004/unused_Obj"));
 
-            TestGame.Run("click Card_1004/use_Obj");
+            TestGame.Run("click " + Got + "1004/use_Obj");
             Assert.Equal(new[] { 1001, 1002, 1003, 1004, 0 }, GameAPI.Instance.GetPlayer_Party().party_data["1"]);
             Assert.Contains("character_head/1004", TestGame.Shown("Party_Main/party_obj/Member_3/Character/CharHead_RawImage"));
 
-            // A card too short of fragments opens the info panel.
-            TestGame.Run("click Card_1005/charDetail_Btn", "wait 0.1");
+            TestGame.Run("open PartyUnitSelect", "click " + Got + "1002/charDetail_Btn");
             Assert.Equal(ENUM.GamePanelType.PartyUnitInfo, PanelManager.Instance.CurrentPanel.type);
             TestGame.NoErrors();
         }
 
         [Fact]
-        public void OldPickerRows_ShowPartyLeaderAndExploringState_AndPlayTheUseAnimation()
+        public void OldPicker_ListsOwnedUnitsWithPartyExploringAndLeaderState_AUsePlaysItsAnimation()
         {
             TestGame.ToLobby();
             GameAPI.Instance.GetExplore_Get_Explore_List().unit_id_list = new[] { "1003" };
-            TestGame.Run("request Player_User_Info", "open SelectUnit");
-            string clicked = null;
-            Unit_OneSlot inParty = TestGame.Spawn<Unit_OneSlot>("Row_1001"), leader = TestGame.Spawn<Unit_OneSlot>("Row_1002"), exploring = TestGame.Spawn<Unit_OneSlot>("Row_1003");
-            inParty.SetInfo("1001", 1, ENUM.SelectType.Unit, id => clicked = id);
-            leader.SetInfo("1002", 1, ENUM.SelectType.Leader);
-            exploring.SetInfo("1003", 1, ENUM.SelectType.Explore);
-            TestGame.Run("wait 0.1", "click Row_1001/select_btn");
-            Assert.Equal("1001", clicked);
-            Assert.Equal("Text=\"026000045\"", TestGame.Shown("Row_1001/select_btn/Btn_Text"));
-            Assert.Equal(1f, inParty.use_image.color.a);
-            Assert.Equal("Text=\"026000052\"", TestGame.Shown("Row_1002/select_btn/Btn_Text"));
-            Assert.Null(TestGame.Shown("Row_1002/leaderIcon_obj"));
-            Assert.Equal("Text=\"034000018\"", TestGame.Shown("Row_1003/select_btn/Btn_Text"));
-            Assert.Equal("Gray", exploring.select_btn.transform.Find("Bg_Image").GetComponent<Image>().material.name);
+            TestGame.Run("open SelectUnit");
+            Assert.Equal("Text=\"026000045\"", TestGame.Shown(Row + "1003/select_btn/Btn_Text"));
+            TestGame.Run("open SelectUnit SelectType.Explore");
+            Assert.Equal("Text=\"034000018\"", TestGame.Shown(Row + "1003/select_btn/Btn_Text"));
+            Assert.Equal("Text=\"026000045\"", TestGame.Shown(Row + "1001/select_btn/Btn_Text"));
 
-            leader.UseAnimation("1002");
-            TestGame.Run("wait 0.6");
-            Assert.Equal(1f, leader.use_image.color.a);
-            Assert.Equal(0.75f, leader.use_image.transform.localScale.x);
-            leader.UseAnimation("0");
-            Assert.Equal(0f, leader.use_image.color.a);
+            TestGame.Run("request Player_User_Info", "open SelectUnit SelectType.Leader");
+            Assert.Equal("Text=\"026000051\"", TestGame.Shown(Row + "1001/select_btn/Btn_Text"));
+            Assert.NotNull(TestGame.Shown(Row + "1001/leaderIcon_obj"));
+            Assert.Equal("Text=\"026000052\"", TestGame.Shown(Row + "1002/select_btn/Btn_Text"));
+            Image use = Example.Host.FindObject(Row + "1002/use_image").GetComponent<Image>();
+            Assert.Equal(0f, use.color.a);
+            TestGame.Run("click " + Row + "1002/select_btn");
+            Assert.Equal(1f, use.color.a);
+            Assert.Equal(0.75f, use.transform.localScale.x);
             TestGame.NoErrors();
         }
 

@@ -1,10 +1,12 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ElneRo;
 
 /// <summary>
 /// Character list of the party panel (part "PartyUnitSelect_Main"): owned and not yet owned
-/// pages, and a detail frame with a use button beside a clicked card.
+/// pages of cards (PartyFrame, copies of partyFrame_obj), and a detail frame with a use button
+/// beside a clicked card.
 /// </summary>
 public class PartyUnitSelect_Main : GamePanel
 {
@@ -12,6 +14,12 @@ public class PartyUnitSelect_Main : GamePanel
     public GameObject use_btn;
     public GameObject getPage_obj;
     public GameObject collectPage_obj;
+    public GameObject partyFrame_obj;
+
+    private const string PARTYFRAME_TAG = "PARTYFRAME_ITEM_TAG";
+    private List<GameObject> m_FrameList = new List<GameObject>();
+    private ENUM.GamePanelType m_FromPanel = ENUM.GamePanelType.PartyUnitSelect;
+    private int m_SelectIndex;
 
     /// <summary>
     /// True while the detail frame is open.
@@ -22,6 +30,35 @@ public class PartyUnitSelect_Main : GamePanel
     /// True while an unlock animation plays; cards ignore clicks meanwhile.
     /// </summary>
     public bool isShowing;
+
+    /// <summary>
+    /// The panel and party slot the list is opened for (GamePanelType, int).
+    /// </summary>
+    public override void SetInfo(params object[] _data)
+    {
+        m_FromPanel = (ENUM.GamePanelType)_data[0];
+        m_SelectIndex = (int)_data[1];
+    }
+
+    /// <summary>
+    /// Puts up one card per character of the master data: owned ones on the owned page, the
+    /// others on the other page.
+    /// </summary>
+    public override void In()
+    {
+        MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(PARTYFRAME_TAG, m_FrameList);
+        foreach (string id in MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Character_Data>>(ENUM.MasterData.character_data).Keys)
+        {
+            bool owned = MonoBehaviourSingleton<DataManager>.Instance.HasCharacter(id);
+            GameObject frame = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(PARTYFRAME_TAG, partyFrame_obj, m_FrameList);
+            frame.name = id;
+            frame.transform.SetParent((owned ? getPage_obj : collectPage_obj).transform);
+            frame.GetComponent<PartyFrame>().SetFromPanel(m_FromPanel, m_SelectIndex);
+            frame.GetComponent<PartyFrame>().SetUnitInfo(id, owned);
+            frame.SetActive(true);
+        }
+        base.In();
+    }
 
     /// <summary>
     /// Opens the detail frame of unitId at the card's x position; (0, "") closes it.
@@ -55,13 +92,16 @@ public class PartyUnitSelect_Main : GamePanel
     }
 
     /// <summary>
-    /// After a unit was unlocked: ends the unlock state and turns to the owned page, where unitId
-    /// now is.
+    /// After a unit was unlocked: ends the unlock state, moves its card to the owned page as owned
+    /// and turns to that page.
     /// </summary>
     public void turnToGetPage(string unitId)
     {
         isShowing = false;
         ResetCharObj();
+        GameObject frame = m_FrameList.Find(f => f.name == unitId);
+        frame.transform.SetParent(getPage_obj.transform);
+        frame.GetComponent<PartyFrame>().SetUnitInfo(unitId, true);
         getPage_obj.SetActive(true);
         collectPage_obj.SetActive(false);
     }
