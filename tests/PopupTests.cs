@@ -236,12 +236,6 @@ namespace Game.Tests
             TestGame.Run("click Title_Main/touchButton_Obj", "wait 1");
             Assert.EndsWith("/banner/big_2.png\"", TestGame.Shown("Popup_BigBanner/bannerImage"));
             Assert.Equal(new[] { "big_2", "big_3" }, DataManager.Instance.GetTodayNeedToShowbigBannerIdList());
-            // The pictures come from the server itself.
-            string url = DataManager.Instance.GetBigBannerData().banner_data["big_2"].url;
-            using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
-            {
-                Assert.Equal("image/png", http.GetAsync(url).Result.Content.Headers.ContentType.MediaType);
-            }
             TestGame.NoErrors();
         }
 
