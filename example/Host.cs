@@ -42,6 +42,8 @@ namespace Example
             EngineHost.FieldParents["Member_Top.reChargeTime_Text"] = "ReChargeTime_Box"; // the countdown has its own box, hidden at full stamina
             EngineHost.PrefabScripts["Equip_Top"] = "Member_Top";                     // the panels' top bar
             EngineHost.InactiveFields.Add("Member_Top.GuildCoin_Obj");                 // shown on MythMonster only
+            EngineHost.FieldParents["Member_Top.GuildCoin_Text"] = "GuildCoin_Obj";   // each amount sits in the box that shows it
+            EngineHost.FieldParents["Member_Top.GemAmount_Text"] = "Gem_Obj";
             EngineHost.FieldScripts["Popup_Setting.exchangeCode_obj"] = "ExchangeCode"; // the redeem section carries its script
             EngineHost.FieldParents["Popup_CaveFinish.itemLayoutObj"] = "itemSnap"; // the page template sits in the snap's pages
             EngineHost.InactiveFields.Add("Popup_CaveFinish.itemLayoutObj");           // a hidden template, not a page

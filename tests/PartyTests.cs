@@ -220,7 +220,7 @@ namespace Game.Tests
             TestGame.ToLobby();
             TestGame.Run("open GamePanelType.Party");
             Assert.Equal("Text=\"10,000\"", TestGame.Shown(Top + "GoldAmount_Text"));
-            Assert.Equal("Text=\"300\"", TestGame.Shown(Top + "GemAmount_Text"));
+            Assert.Equal("Text=\"300\"", TestGame.Shown(Top + "Gem_Obj/GemAmount_Text"));
             Assert.Equal("Text=\"100\"", TestGame.Shown(Top + "SushiAmount_Text"));
             Assert.Equal("Text=\" / 100\"", TestGame.Shown(Top + "SushiMax_Text"));
             Assert.Null(TestGame.Shown(Top + "ReChargeTime_Box"));
@@ -234,7 +234,7 @@ namespace Game.Tests
 
             TestGame.Run("open MythMonster");
             Assert.Equal("RawImage=\"ui/title_myth_creature\"", TestGame.Shown(Top + "title_RawImage"));
-            Assert.NotNull(TestGame.Shown(Top + "GuildCoin_Obj"));
+            Assert.Equal("Text=\"0\"", TestGame.Shown(Top + "GuildCoin_Obj/GuildCoin_Text"));
             Assert.Null(TestGame.Shown(Top + "Gem_Obj"));
 
             TestGame.Run("click " + Top + "GetGold_Button", "click " + Top + "GetSushi_Button/PlusBtn_Image");
