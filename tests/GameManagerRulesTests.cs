@@ -42,9 +42,11 @@ namespace Game.Tests
             Assert.False(Popup("CommonObtain"));
 
             bool ok = false;
-            Gm.ShowCommonObtain(new[] { new CLASS.ItemInfo("gold", ENUM.ItemOneSlotType.Currency, 100, 0), new CLASS.ItemInfo("ap_potion_s", ENUM.ItemOneSlotType.Item, 2, 0) }, false, () => ok = true);
+            Gm.ShowCommonObtain(new[] { new CLASS.ItemInfo("gold", ENUM.ItemOneSlotType.Currency, 100, 5), new CLASS.ItemInfo("ap_potion_s", ENUM.ItemOneSlotType.Item, 2, 0) }, false, () => ok = true);
             Host.Settle();
             Assert.Equal("Text=\"100\"", TestGame.Shown("Popup_CommonObtain/gold/count_text"));
+            Assert.Equal("Text=\"Lv.5\"", TestGame.Shown("Popup_CommonObtain/gold/lv_text"));
+            Assert.Null(TestGame.Shown("Popup_CommonObtain/ap_potion_s/lv_text"));
             Assert.Equal("Image=\"icon_ap_potion_s\"", TestGame.Shown("Popup_CommonObtain/ap_potion_s/icon_image"));
             TestGame.Run("click Popup_CommonObtain/ok_btn");
             Assert.False(Popup("CommonObtain"));

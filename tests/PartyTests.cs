@@ -165,7 +165,11 @@ namespace Game.Tests
             Assert.Equal(new[] { 1001, 1002, 1003, 1004, 0 }, GameAPI.Instance.GetPlayer_Party().party_data["1"]);
             Assert.Contains("character_head/1004", TestGame.Shown("Party_Main/party_obj/Member_3/Character/CharHead_RawImage"));
 
-            TestGame.Run("open PartyUnitSelect", "click " + Got + "1002/charDetail_Btn");
+            TestGame.Run("open PartyUnitSelect");
+            Assert.NotNull(TestGame.Shown(Got + "1004"));
+            TestGame.Run("click " + Locked + "1005/lock_Obj");
+            Assert.Equal(Txt("016000048"), TestGame.Shown("Toast/Toast_Text"));
+            TestGame.Run("click " + Got + "1002/charDetail_Btn");
             Assert.Equal(ENUM.GamePanelType.PartyUnitInfo, PanelManager.Instance.CurrentPanel.type);
             TestGame.NoErrors();
         }

@@ -42,10 +42,11 @@ public class PartyUnitSelect_Main : GamePanel
 
     /// <summary>
     /// Puts up one card per character of the master data: owned ones on the owned page, the
-    /// others on the other page.
+    /// others on the other page, which shows again after an unlock hid it.
     /// </summary>
     public override void In()
     {
+        collectPage_obj.SetActive(true);
         MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(PARTYFRAME_TAG, m_FrameList);
         foreach (string id in MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Character_Data>>(ENUM.MasterData.character_data).Keys)
         {

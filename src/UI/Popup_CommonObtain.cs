@@ -39,7 +39,7 @@ public class Popup_CommonObtain : GamePanel
         {
             GameObject node = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(OBTAIN_ITEM_TAG, item_obj, m_ItemList);
             node.name = info.id;
-            node.GetComponent<Item_OneSlot>().SetInfo(info.id, info.count, info.type);
+            node.GetComponent<Item_OneSlot>().SetInfo(info.id, info.count, info.lv, info.type);
             node.SetActive(true);
         }
         base.In();
