@@ -66,10 +66,6 @@ public class Forging_SixStarInfo : MonoBehaviour
 
     private void OnClickFunction(GameObject btn)
     {
-        // The common sound plays first for every button, so a close click plays both the common
-        // and the close sound.
-        MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect(CONST.SE_Common);
-
         string _se = (btn == view.close_btn) ? CONST.SE_Close : CONST.SE_Common;
 
         MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect(_se);

@@ -182,6 +182,7 @@ public class PartyFrame : MonoBehaviourExtend , IReset
         redPoint_Obj.SetActive(redpoint);
         uncollected_Obj.SetActive(!got);
         character_Obj.SetActive(true);
+        noCharacter_Obj.SetActive(false);
         gotPage_Obj.SetActive(isCollect);
         collectPage_Obj.SetActive(!isCollect);
 
@@ -317,6 +318,14 @@ public class PartyFrame : MonoBehaviourExtend , IReset
             starUp3_obj.SetActive(count >= 3);
             starUp4_obj.SetActive(count >= 4);
             starUp5_obj.SetActive(count >= 5);
+        }
+        else
+        {
+            starUp1_obj.SetActive(false);
+            starUp2_obj.SetActive(false);
+            starUp3_obj.SetActive(false);
+            starUp4_obj.SetActive(false);
+            starUp5_obj.SetActive(false);
         }
 
         // The "not in party" marker is shown only when the list was opened from the Party panel.

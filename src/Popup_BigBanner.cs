@@ -160,9 +160,8 @@ public class Popup_BigBanner : GamePanel
                 }
             }
 
-            // Stores the day of month only, so the same day number in another month matches it
-            // too.
-            ObscuredPrefs.SetInt(CONST.Player_Perfs_Key_SkipBigBanner + CONST.Player_Uid, System.DateTime.Now.Day);
+            // Stores the date as yyyyMMdd, so only the same day matches it.
+            ObscuredPrefs.SetInt(CONST.Player_Perfs_Key_SkipBigBanner + CONST.Player_Uid, int.Parse(System.DateTime.Now.ToString("yyyyMMdd")));
             List<string> todayNeedToShowbigBannerIdList = MonoBehaviourSingleton<DataManager>.Instance.GetTodayNeedToShowbigBannerIdList();
             for (int i = 0; i < skipBannerIdList.Count; i++)
             {

@@ -88,8 +88,8 @@ public class Popup_BuyAp : GamePanel {
     // The VIP table is keyed by level as a string, e.g. level 2 gives "2".
     dayChargeMaxTimes = master_Vip[vipLv.ToString()].ap_buy_count;
     // Price is looked up for the next purchase, 1-based: with 2 already bought today, key "3" is
-    // used. Once the daily limit is reached this key may be missing.
-    chargeCost = master_EnergyCharge[(dayAlreadyChargeTimes + 1).ToString()];
+    // used. Once the daily limit is reached this key may be missing, and the price shows 0.
+    master_EnergyCharge.TryGetValue((dayAlreadyChargeTimes + 1).ToString(), out chargeCost);
   }
 
   #endregion Buy Gold Related  

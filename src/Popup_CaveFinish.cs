@@ -263,8 +263,9 @@ public class Popup_CaveFinish : GamePanel
     {
         Dictionary<string, MasterClass.User_Level_Data> master = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.User_Level_Data>>(ENUM.MasterData.user_level_data, resetList);    
         // Experience needed is read from the next level's row, e.g. level 7 reads row "8"; a
-        // player at the highest level has no such row and the indexer throws.
-        int maxExp = master[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.level + 1).ToString()].exp;
+        // player at the highest level has no such row and reads his own level's row.
+        MasterClass.User_Level_Data nextLevel;
+        int maxExp = master.TryGetValue((MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.level + 1).ToString(), out nextLevel) ? nextLevel.exp : master[MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.level.ToString()].exp;
         playerLvText.text = "Lv." + MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.level;
         // The bar fills by the fraction exp / maxExp, so 300 of 1200 shows as 0.25.
         playerExp_Obj.getComponent<Image>("Image").fillAmount = (float)MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.exp / (float)maxExp;

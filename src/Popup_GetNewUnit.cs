@@ -103,7 +103,6 @@ public class Popup_GetNewUnit : GamePanel {
             // An all-zero quaternion, not Quaternion.identity.
             lightEffect_obj.transform.localRotation = new Quaternion(0, 0, 0, 0);
             lightEffect_obj.transform.localScale = Vector3.one;
-            light_obj.SetActive(false);
         });
 
         // base.In is deferred until the character texture loads, so OnIn and the move-in animation
@@ -131,6 +130,7 @@ public class Popup_GetNewUnit : GamePanel {
         // Kill(true) completes first, so remaining callbacks fire and elements end in their final
         // state.
         unitMoveInSequence.Kill(true);
+        m_Sequence.Kill();
     }
 
     public override void Out(UnityEngine.Events.UnityAction action) {
@@ -181,8 +181,8 @@ public class Popup_GetNewUnit : GamePanel {
     }
 
     void PlaySpine() {
-        // m_Sequence is overwritten each cycle and is not killed in OnOut, so a pending callback
-        // can still fire on the cleared spine.
+        // m_Sequence is overwritten each cycle; OnOut kills the pending one, so its callback never
+        // fires on the cleared spine.
         m_Sequence = DOTween.Sequence();
         float value = 5f;
         m_Sequence.AppendInterval(value).AppendCallback(() => {
@@ -245,6 +245,7 @@ public class Popup_GetNewUnit : GamePanel {
         talent_image.color = alphaMin;
 
         sdUnit_spine.gameObject.SetActive(false);
+        light_obj.SetActive(false);
 
         // Type tag starts narrow and widens to 500 in the final step.
         type_obj.GetComponent<RectTransform>().sizeDelta = new Vector2(73.5f, 88f);

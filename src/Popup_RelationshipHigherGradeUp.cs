@@ -223,18 +223,24 @@ public class Popup_RelationshipHigherGradeUp : GamePanel
     }
 
     /// <summary>
-    /// Skip version: everything moves to its final pose in 0.1s steps. It assumes the unit is
-    /// already faded in, so background alpha is left as it is.
+    /// Skip version: everything moves to its final pose in 0.1s steps. The background and unit
+    /// show at full alpha at once and the white flash and talk masks are hidden, whichever phase
+    /// the tap stopped.
     /// </summary>
     private void AfterClickPlay()
     {
         float heart_alpha       = 1.0f;
+
+        SetBackgroundAlpha(1.0f);
+        transition_mask.transform.gameObject.SetActive(false);
+        talking_mask.transform.gameObject.SetActive(false);
 
         // The old sequence was already killed by the caller, so it is simply replaced here.
         gradeUpSequence = DOTween.Sequence();
 
         this.gradeUpSequence.Append(unit_rawImage.transform.DOLocalMoveX(-395.0f,0.1f))
         .Join(unit_rawImage.transform.DOLocalMoveY(0.0f,0.1f))
+        .Join(unit_rawImage.transform.DOScale(new Vector3(1.0f,1.0f,1.0f),0.1f))
         .AppendCallback(()=> 
         {
             relationIcon_obj.gameObject.SetActive(true);

@@ -105,7 +105,7 @@ public class Popup_UniversalFragment : GamePanel
         }
 
         // Local balances are changed before the server call, so the UI updates at once.
-        // OnPlayerUniversalFragment does not reverse them on failure.
+        // OnPlayerUniversalFragment reverses them on failure.
         GameAPI.Instance.GetPlayer_Item().item_data[universalFragment_name] -= count;
         GameAPI.Instance.GetPlayer_Item().item_data[charFragment_name] += count;
 
@@ -117,7 +117,7 @@ public class Popup_UniversalFragment : GamePanel
         Dictionary<string, int> convert = new Dictionary<string, int>();
         convert.Add(main.char_id.ToString(), count);
 
-        GameAPI.Instance.Player_Universal_Fragment(convert, OnPlayerUniversalFragment, true);
+        GameAPI.Instance.Player_Universal_Fragment(convert, OnPlayerUniversalFragment, true, count);
     }
 
     void OnClickFunction (GameObject btn)
@@ -151,5 +151,13 @@ public class Popup_UniversalFragment : GamePanel
         {
             return;
         }
+        int count = (int)userData;
+        GameAPI.Instance.GetPlayer_Item().item_data[universalFragment_name] += count;
+        GameAPI.Instance.GetPlayer_Item().item_data[charFragment_name] -= count;
+
+        universalFragment_amount = GameAPI.Instance.GetPlayer_Item().item_data[universalFragment_name];
+        charFragment_amount = GameAPI.Instance.GetPlayer_Item().item_data[charFragment_name];
+
+        SetInfo();
     }
 }

@@ -23,6 +23,7 @@ public class SelectUnit_OneSlot : MonoBehaviour, IReset {
     public BetterOutline btnText_outLine;
     private Action<string> btnAction;
     private string unitId;
+    private Sequence bonusSequence;
 
     private Player_Unit.Unit_Data unitData {
         get {
@@ -80,15 +81,16 @@ public class SelectUnit_OneSlot : MonoBehaviour, IReset {
     }
 
     /// <summary>
-    /// The tween loops forever in yoyo between the current color and half alpha; Reset hides the
-    /// image but does not stop the tween.
+    /// The tween loops forever in yoyo between the current color and half alpha; a new one and
+    /// Reset stop the one before.
     /// </summary>
     public void ShowBounsEffect() {
         if (MonoBehaviourSingleton<PanelManager>.Instance.GetPanelScript<SPStage_Main>(ENUM.GamePanelType.SPStage, ENUM.PanelType.Main).CheckHaveBonus(unitId)) {
             bonusEffect_image.gameObject.SetActive(true);
             bonus_text.gameObject.SetActive(true);
-            Sequence sequence = DOTween.Sequence();
-            sequence.Append(bonusEffect_image.DOColor(new Color(1.0f, 1.0f, 1.0f, 0.5f), 0.5f)).SetLoops(-1, LoopType.Yoyo);
+            bonusSequence.Kill();
+            bonusSequence = DOTween.Sequence();
+            bonusSequence.Append(bonusEffect_image.DOColor(new Color(1.0f, 1.0f, 1.0f, 0.5f), 0.5f)).SetLoops(-1, LoopType.Yoyo);
         }
     }
 
@@ -99,6 +101,7 @@ public class SelectUnit_OneSlot : MonoBehaviour, IReset {
     }
 
     public void Reset() {
+        bonusSequence.Kill();
         this.bonusEffect_image.gameObject.SetActive(false);
         this.bonus_text.gameObject.SetActive(false);
         this.use_image.gameObject.SetActive(false);

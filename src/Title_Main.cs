@@ -150,7 +150,7 @@ public class Title_Main : GamePanel
 
         var progress = MonoBehaviourSingleton<DownloadManager>.Instance.SingleProgress;
         var totalSize = m_DownloadType == DownloadType.Local ? m_TotalProgress : m_TableSize + m_AssetSize;
-        m_CurrentProgress = progress;
+        if (m_DownloadType != DownloadType.Local) m_CurrentProgress = progress;
         // Each download type reads the progress shown in a different way. For Master, currentSize
         // is already set by the Progress callback. For AssetBundle, the tables are counted as done
         // and the bundle bytes are added on top. For Local, the raw step counter is used. Any
@@ -594,12 +594,11 @@ public class Title_Main : GamePanel
         {
             bool news = false;
             // The default timestamp is far in the past, so the news panel shows on the first
-            // launch. After that it shows only once more than a whole day has passed since it last
-            // appeared.
+            // launch. After that it shows only once a whole day has passed since it last appeared.
             long lastTime = ObscuredPrefs.GetLong("newsTime", 1500000000L);
             System.DateTime lastTimeString = lastTime.ReturnTimestamp();
             TimeSpan p = System.DateTime.Now - lastTimeString;
-            if (p.Days > 1)
+            if (p.Days >= 1)
             {
                 news = true;
                 lastTime = System.DateTime.Now.GetTimestamp();

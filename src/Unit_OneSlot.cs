@@ -24,6 +24,7 @@ public class Unit_OneSlot : MonoBehaviour, IReset {
     System.Action<string> buttonAction;
     string unitId;
     Sequence useSequence;
+    Sequence bonusSequence;
     string[] outLine_colors = new string[] { "1F4C74FF", "6D2319FF", "134610FF", "000000FF" };
 
     /// <summary>
@@ -31,6 +32,7 @@ public class Unit_OneSlot : MonoBehaviour, IReset {
     /// carry over.
     /// </summary>
     public void Reset() {
+        bonusSequence.Kill();
         bounsEffect_image.gameObject.SetActive(false);
         bonus_text.gameObject.SetActive(false);
         Utility.GetComponent<Text>(select_btn, "Btn_Text").color = Color.white;
@@ -155,10 +157,11 @@ public class Unit_OneSlot : MonoBehaviour, IReset {
     {
         bounsEffect_image.gameObject.SetActive(true);
         bonus_text.gameObject.SetActive(true);
-        Sequence seq = DOTween.Sequence();
-        // SetLoops(-1, Yoyo) pulses the glow between full and half alpha without end; this
-        // sequence is not stored, so Reset hides it but does not stop it.
-        seq.Append(bounsEffect_image.DOColor(new Color(1, 1, 1, 0.5f), 0.5f)).SetLoops(-1, LoopType.Yoyo);
+        bonusSequence.Kill();
+        bonusSequence = DOTween.Sequence();
+        // SetLoops(-1, Yoyo) pulses the glow between full and half alpha without end; a new one
+        // and Reset stop the one before.
+        bonusSequence.Append(bounsEffect_image.DOColor(new Color(1, 1, 1, 0.5f), 0.5f)).SetLoops(-1, LoopType.Yoyo);
     }
 
     /// <summary>

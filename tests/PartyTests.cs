@@ -153,6 +153,20 @@ namespace Game.Tests
             Assert.Equal("Image=\"member_chr_unlock\"", TestGame.Shown(Locked + "1004/lock_Obj/lockWord_Image"));
             Assert.Equal("Text=\"0/30\"", TestGame.Shown(Locked + "1005/uncollected_Obj/FragmentBar/Amount_Text"));
 
+            // A card reused for a unit below six stars drops the star-up marks; one emptied and filled again drops the empty mark.
+            PartyFrame card = Example.Host.FindObject(Got + "1001").GetComponent<PartyFrame>();
+            GameAPI.Instance.GetPlayer_Unit().unit_data["1001"].star_lv = 16;
+            card.SetUnitInfo("1001", true);
+            Assert.NotNull(TestGame.Shown(Got + "1001/starUp2_obj"));
+            Assert.Null(TestGame.Shown(Got + "1001/starUp3_obj"));
+            card.SetUnitInfo("1002", true);
+            Assert.Null(TestGame.Shown(Got + "1001/starUp1_obj"));
+            card.SetEmpty();
+            Assert.NotNull(TestGame.Shown(Got + "1001/noCharacter_Obj"));
+            GameAPI.Instance.GetPlayer_Unit().unit_data["1001"].star_lv = 1;
+            card.SetUnitInfo("1001", true);
+            Assert.Null(TestGame.Shown(Got + "1001/noCharacter_Obj"));
+
             TestGame.Run("click " + Locked + "1005/lock_Obj");
             Assert.Equal(Txt("016000048"), TestGame.Shown("Toast/Toast_Text"));
 

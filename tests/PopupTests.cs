@@ -60,6 +60,13 @@ namespace Game.Tests
             TestGame.Run("click Popup_CaveFinish/skipObj");
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
             Assert.Null(TestGame.Shown("Popup_CaveFinish"));
+
+            // At the highest level there is no next level: the bar reads the player's own level's row.
+            TestGame.Me.level = 10;
+            TestGame.Me.exp = 800;
+            TestGame.Run("open CaveFinish 42");
+            Assert.Equal("Text=\"Lv.10\"", TestGame.Shown("Popup_CaveFinish/playerLvText"));
+            Assert.Equal("Text=\"800/3200\"", TestGame.Shown("Popup_CaveFinish/playerExp_Obj/Text"));
             TestGame.NoErrors();
         }
 
@@ -273,6 +280,13 @@ namespace Game.Tests
             TestGame.Run("click Popup_VIPTips/confirm_btn");
             Assert.Null(TestGame.Shown("Popup_VIPTips"));
             Assert.Null(TestGame.Shown("Popup_BuyAp"));
+
+            // A price table that ends at the day's last buy: at the limit the pop-up still opens.
+            MasterDataManager.Instance.GetMaster_Data<Dictionary<string, int>>(ENUM.MasterData.energy_charge_data).Remove("3");
+            TestGame.Run("open BuyAp");
+            Assert.Equal("Text=\"0/2\"", TestGame.Shown("Popup_BuyAp/mainInfoObj/Exchange/Hint/Value_Text"));
+            TestGame.Run("click Popup_BuyAp/chargeBtn");
+            Assert.NotNull(TestGame.Shown("Popup_VIPTips"));
             TestGame.NoErrors();
         }
 

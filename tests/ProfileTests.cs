@@ -46,13 +46,31 @@ namespace Game.Tests
             Assert.Null(TestGame.Shown("Popup_RelationshipHigherGradeUp/state_obj"));
 
             // A tap while it plays skips to the end and tells the relationship pop-up the new grade.
+            Popup_RelationshipHigherGradeUp popup = PanelManager.Instance.GetPopPanelScript<Popup_RelationshipHigherGradeUp>(ENUM.PopPanelType.RelationshipHigherGradeUp);
+            Assert.NotNull(TestGame.Shown("Popup_RelationshipHigherGradeUp/talking_mask"));
             TestGame.Run("click Popup_RelationshipHigherGradeUp/mask_image");
             Assert.NotNull(TestGame.Shown("Popup_RelationshipHigherGradeUp/state_obj"));
             Assert.Null(TestGame.Shown("Popup_RelationshipHigherGradeUp/talk_obj"));
+            Assert.Null(TestGame.Shown("Popup_RelationshipHigherGradeUp/talking_mask"));
+            Assert.Equal(1f, popup.unit_rawImage.transform.localScale.x);
             Assert.Equal("Text=\"" + Localization.GetString("intimacy_grade_2") + "\"", TestGame.Shown("Popup_Relationship/grade_text"));
 
             TestGame.Run("click Popup_RelationshipHigherGradeUp/mask_image");
             Assert.Null(TestGame.Shown("Popup_RelationshipHigherGradeUp"));
+
+            // A tap during the opening fade shows the character at full alpha; one during the white flash hides it.
+            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.RelationshipHigherGradeUp, "1001", 25, "relation_icon_2", new[] { "ATK", "HP" }, new[] { "10", "50" });
+            PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.RelationshipHigherGradeUp);
+            EngineHost.Run(0.2f);
+            popup = PanelManager.Instance.GetPopPanelScript<Popup_RelationshipHigherGradeUp>(ENUM.PopPanelType.RelationshipHigherGradeUp);
+            Assert.InRange(popup.unit_rawImage.color.a, 0.01f, 0.99f);
+            TestGame.Run("click Popup_RelationshipHigherGradeUp/mask_image");
+            Assert.Equal(1f, popup.unit_rawImage.color.a);
+            Assert.Equal(1f, popup.background_rawImage.color.a);
+            TestGame.Run("click Popup_RelationshipHigherGradeUp/mask_image", "open RelationshipHigherGradeUp 1001 25 relation_icon_2 [\"ATK\",\"HP\"] [\"10\",\"50\"]", "wait 4.5");
+            Assert.NotNull(TestGame.Shown("Popup_RelationshipHigherGradeUp/transition_mask"));
+            TestGame.Run("click Popup_RelationshipHigherGradeUp/mask_image");
+            Assert.Null(TestGame.Shown("Popup_RelationshipHigherGradeUp/transition_mask"));
             TestGame.NoErrors();
         }
 
@@ -257,6 +275,14 @@ namespace Game.Tests
             TestGame.Run("click Popup_UniversalFragment/close_btn");
             Assert.Null(TestGame.Shown("Popup_UniversalFragment"));
             Assert.Equal("Text=\"15/10\"", TestGame.Shown("Forging_Main/charStarUp/fragment_text"));
+
+            // A bag cached before its fragments were spent elsewhere: the server refuses and the counts go back.
+            GameAPI.Instance.GetPlayer_Item().item_data["universal"] = 3;
+            TestGame.Run("open UniversalFragment", "click Popup_UniversalFragment/change1_btn");
+            Assert.NotNull(TestGame.Shown("CommonMessage"));
+            Assert.Equal("Text=\"03\"", TestGame.Shown("Popup_UniversalFragment/universalFragment_text"));
+            Assert.Equal("Text=\"15/10\"", TestGame.Shown("Popup_UniversalFragment/amount_text"));
+            Assert.Equal(15, GameAPI.Instance.GetPlayer_Item().item_data["frag_1001"]);
             TestGame.NoErrors();
         }
 

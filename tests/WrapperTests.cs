@@ -96,7 +96,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADuplicateRequestClearsItsOwnTypesPendingPack_NotLogins()
+        public void ADuplicateRequestAnswersItsOwnCaller_ThePendingOneStillWaits_APhotoIsOptional()
         {
             TestGame.Boot();
             FBAPI fb = FBAPI.Instance;
@@ -105,16 +105,17 @@ namespace Game.Tests
             Directory.CreateDirectory(tmp);
             Assert.ThrowsAny<Exception>(() => fb.Login(new List<string> { "email" }, Record("login1"), null));
             Directory.Delete(tmp);
-            // A share with no photo url throws and stays pending too.
-            Assert.Throws<ArgumentNullException>(() => fb.Share("https://example.invalid/a", "t", "d", null, Record("share1"), null));
+            // A share with no photo url goes out without a picture; one whose link is no url throws and stays pending.
+            fb.Share("https://example.invalid/a", "t", "d", null, Record("share1"), null);
+            Assert.Throws<UriFormatException>(() => fb.Share("not a url", "t", "d", null, Record("share2"), null));
 
             fb.Logout(Record("logout"), null);
-            // Logged out: this duplicate share completes at once (its caller is not told) and frees the Share slot ...
-            fb.Share("https://example.invalid/a", "t", "d", "https://example.invalid/p.png", Record("share2"), null);
+            // Logged out: the duplicate share fails at once and tells its own caller ...
             fb.Share("https://example.invalid/a", "t", "d", "https://example.invalid/p.png", Record("share3"), null);
-            // ... while the pending login still waits and gets the next login's answer.
+            // ... while the pending login and share still wait and get the next answers.
             fb.Login(new List<string> { "email" }, Record("login2"), null);
-            Assert.Equal(new[] { "logout:True:", "share3:False:", "login1:True:" }, m_Calls);
+            fb.Share("https://example.invalid/a", "t", "d", "", Record("share4"), null);
+            Assert.Equal(new[] { "share1:True:", "logout:True:", "share3:False:", "login1:True:", "share2:True:" }, m_Calls);
             fb.Logout(null, null);
         }
 

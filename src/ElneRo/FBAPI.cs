@@ -35,11 +35,11 @@ namespace ElneRo
 
 			/// <summary>
 			/// The pack leaves the pool before the callback runs, so a callback can start a new
-			/// request of the same type.
+			/// request of the same type. A pack that was never stored leaves the stored one waiting.
 			/// </summary>
 			public void callAction (bool isSuccess, object userData)
 			{
-				if (listenPackPool != null) {
+				if (listenPackPool != null && listenPackPool.ContainsKey (packID) && listenPackPool [packID] == this) {
 					listenPackPool.Remove (packID);
 				}
 				if (callback != null) {
@@ -392,8 +392,9 @@ namespace ElneRo
 		}
 
 		/// <summary>
-		/// Both URLs are parsed before the login check. A malformed or null URL throws here, and
-		/// the pack stays registered, which blocks later Share callbacks.
+		/// Both URLs are parsed once logged in; an empty photoURL shares the link without a
+		/// picture. A malformed URL throws here, and the pack stays registered, which blocks later
+		/// Share callbacks.
 		/// </summary>
 		public void Share (string contentURL, string title, string description, string photoURL, OnCallback callback, object userData)
 		{
@@ -404,7 +405,7 @@ namespace ElneRo
 					new System.Uri (contentURL),
 					title,
 					description,
-					new System.Uri (photoURL),
+					Utility.StringCheck (photoURL) ? new System.Uri (photoURL) : null,
 					OnShare
 				);
 			} else {
@@ -500,18 +501,17 @@ namespace ElneRo
 
 		/// <summary>
 		/// The returned pack is always a new object, even when one already exists and the new one
-		/// is not stored. Completing a pack that was never stored still removes the stored one,
-		/// because both share the same packID.
+		/// is not stored. A pack that was never stored still answers its own caller when it is
+		/// completed at once (e.g. when logged out), and leaves the stored one waiting.
 		/// </summary>
 		ListenPack createListenPack (OnCallback callback, CallbackType type, object userData)
 		{
 			ListenPack pack = new ListenPack ();
 			pack.packID = (int)type;
+			pack.callback = callback;
+			pack.userData = userData;
+
 			if (GetListenPack (type) == null) {
-				pack.callback = callback;
-
-				pack.userData = userData;
-
 				if (listenPackPool == null)
 					listenPackPool = new Dictionary<int, ListenPack> ();
 

@@ -233,13 +233,13 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 
 	/// <summary>
 	/// Today's big banners: the given ones except those the player chose not to see again today
-	/// (ids saved by Popup_BigBanner with the day of month); on another day those choices expire.
+	/// (ids saved by Popup_BigBanner with the date as yyyyMMdd); on another day those choices expire.
 	/// </summary>
 	public void CheckSaveBigBannerId(List<string> bannerIds)
 	{
 		string uid = CONST.Player_Uid;
 		List<string> skipped = new List<string>();
-		if (ObscuredPrefs.GetInt(CONST.Player_Perfs_Key_SkipBigBanner + uid, 0) == DateTime.Now.Day)
+		if (ObscuredPrefs.GetInt(CONST.Player_Perfs_Key_SkipBigBanner + uid, 0) == int.Parse(DateTime.Now.ToString("yyyyMMdd")))
 		{
 			skipped.AddRange(ObscuredPrefs.GetString(CONST.Player_Perfs_Key_BigBannerIds + uid, string.Empty).Split(','));
 		}
