@@ -171,7 +171,7 @@ namespace Game.Tests
             Assert.True(Popup("BuyAp"));
             TestGame.Run("key escape", "key escape");
 
-            // Issue 16.1: the closed travelling shop toasts the translated text, not the key.
+            // The closed travelling shop toasts the translated text, not the key.
             EngineHost.Run(2f);
             Gm.MoveByTypeAndValue((int)ENUM.BUTTON_GOTO_TYPE.STORE, "6");
             Host.Settle();

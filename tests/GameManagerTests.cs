@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 11, jobs 1-9: what GameManager does for the rest of the game.</summary>
+    /// <summary>What GameManager does for the rest of the game.</summary>
     public class GameManagerTests
     {
         private static GameManager GM { get { return GameManager.Instance; } }

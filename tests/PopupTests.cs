@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 13: the cave, gacha, banner and stamina pop-ups, opened as their openers do.</summary>
+    /// <summary>The cave, gacha, banner and stamina pop-ups, opened as their openers do.</summary>
     public class PopupTests
     {
         /// <summary>Wins cave fights as the battle does: start, then end (the floor goes up, a buff is given).</summary>

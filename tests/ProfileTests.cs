@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Profile, forging, fragments, character talk and the small helpers (issue 14).</summary>
+    /// <summary>Profile, forging, fragments, character talk and the small helpers.</summary>
     public class ProfileTests
     {
         /// <summary>A live instance of the prefab part holding the script T (its Start has run).</summary>
