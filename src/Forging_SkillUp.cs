@@ -50,7 +50,7 @@ public class Forging_SkillUp : MonoBehaviour
 
         // Skill ids are read before the loop; each button index looks up the id at the same index,
         // so skill_data needs at least as many entries as skills_btn.
-        skill_data = MonoBehaviourSingleton<DataManager>.Instance.GetCharacterSkill(main.char_id.ToString());
+        skill_data = MonoBehaviourSingleton<DataManager>.Instance.GetCharacterSkill(main.char_id);
 
         for (int i = 0; i < skills_btn.Length; i++)
         {
@@ -71,7 +71,7 @@ public class Forging_SkillUp : MonoBehaviour
         name_text.text = Localization.GetString(_tempMasterData.name.ToString()) + _quality_star_str;
 
 
-        mStarControl.SetAmount(MonoBehaviourSingleton<DataManager>.Instance.GetUnitData(main.char_id.ToString()).star_lv);
+        mStarControl.SetAmount(MonoBehaviourSingleton<DataManager>.Instance.GetUnitData(main.char_id).star_lv);
 
         MonoBehaviourSingleton<ObjValueManager>.Instance.SetText(lv_obj, "Lv.", MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[main.char_id].lv.ToString());
         SetPower();

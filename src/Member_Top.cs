@@ -350,8 +350,7 @@ public class Member_Top : GamePanel
             case GamePanelType.Stage:
                 // For Stage, type 1 picks the easy story title and any other value the normal one;
                 // CheckTitleWrod passes 1 unless told otherwise.
-                string str = type == 1 ? "title_story_easy" : "title_story_normal";
-                return str;
+                return type == 1 ? "title_story_easy" : "title_story_normal";
             case GamePanelType.TravelShop: return "title_travel_shop";
             case GamePanelType.CharStage: return "title_charstory";
             default:

@@ -306,8 +306,8 @@ public class PartyFrame : MonoBehaviourExtend , IReset
         character_Texture.color = Color.white;
 
         // Star level 6 and above uses the higher frame and the extra star-up markers.
-        var bgType = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[m_ID].star_lv > 5 ? "common_chr_frame03" : "common_chr_frame02";
-        frame_Image.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite(bgType);
+        var frameSprite = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[m_ID].star_lv > 5 ? "common_chr_frame03" : "common_chr_frame02";
+        frame_Image.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite(frameSprite);
 
         if(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[m_ID].star_lv >= 6)
         {

@@ -78,9 +78,9 @@ public class Popup_BuyAp : GamePanel {
 
   #endregion Life Cycle
 
-  #region Buy Gold Related
+  #region Buy Ap Related
 
-  void SetBuyGoldRelatedVarible() {
+  void SetBuyApRelatedVarible() {
     Player_Query_Buy_Ap Info = GameAPI.Instance.GetPlayer_Query_Buy_Ap();
 
     vipLv = Info.buy_ap_count.vip_level;
@@ -92,10 +92,10 @@ public class Popup_BuyAp : GamePanel {
     master_EnergyCharge.TryGetValue((dayAlreadyChargeTimes + 1).ToString(), out chargeCost);
   }
 
-  #endregion Buy Gold Related  
+  #endregion Buy Ap Related  
 
   void ResetUI() {
-    SetBuyGoldRelatedVarible();
+    SetBuyApRelatedVarible();
     Utility.GetComponent<Text>(mainInfoObj, "Exchange/Quartz/Text").text = chargeCost.ToString();
     Utility.GetComponent<Text>(mainInfoObj, "Exchange/Ap/Text").text = AP_ADD_AMOUNT.ToString();
     Utility.GetComponent<Text>(mainInfoObj, "Exchange/Hint/Title_Text").color = outOfDayChargeMaxTimes ? RUN_OUT_COLOR : NORMAL_COLOR;

@@ -144,9 +144,9 @@ public class Popup_GachaInfo : GamePanel {
     void SetUILocalizationLabel() {
         title_text.text = Localization.GetString("023000014");
         tab_Objs[(int)ENUM.GACHA_TAB_TYPE.ALL].GetComponent<Text>("Label").text = Localization.GetString("023000004");
-        tab_Objs[1].GetComponent<Text>("Label").text = Localization.GetString("033000016");
-        tab_Objs[2].GetComponent<Text>("Label").text = Localization.GetString("023000021");
-        tab_Objs[3].GetComponent<Text>("Label").text = Localization.GetString("023000022");
+        tab_Objs[(int)ENUM.GACHA_TAB_TYPE.Unit].GetComponent<Text>("Label").text = Localization.GetString("033000016");
+        tab_Objs[(int)ENUM.GACHA_TAB_TYPE.Equip].GetComponent<Text>("Label").text = Localization.GetString("023000021");
+        tab_Objs[(int)ENUM.GACHA_TAB_TYPE.Item].GetComponent<Text>("Label").text = Localization.GetString("023000022");
         confirm_Obj.GetComponent<Text>("Text").text = Localization.GetString("016000005");
     }
 

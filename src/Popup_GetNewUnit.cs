@@ -184,8 +184,7 @@ public class Popup_GetNewUnit : GamePanel {
         // m_Sequence is overwritten each cycle; OnOut kills the pending one, so its callback never
         // fires on the cleared spine.
         m_Sequence = DOTween.Sequence();
-        float value = 5f;
-        m_Sequence.AppendInterval(value).AppendCallback(() => {
+        m_Sequence.AppendInterval(5f).AppendCallback(() => {
             sdUnit_spine.AnimationState.SetAnimation(0, "attack", false);
         });
     }

@@ -76,7 +76,7 @@ public class Popup_NewSelectUnit : GamePanel
     {
         // Player units are refreshed first. The popup only opens on success. On failure base.In is
         // never called, so the popup does not open.
-        MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit((success,isError,data) =>
+        MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit((success,errorCode,data) =>
         {
             if(success)
             {

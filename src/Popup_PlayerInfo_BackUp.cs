@@ -213,7 +213,7 @@ public class Popup_PlayerInfo_BackUp : GamePanel
         for (int i = 0; i < maxPartyMember; i++)
         {
             // Every slot spawns a pooled icon, even empty ones, so all maxPartyMember (5) icons
-            // are despawned together on OutOut.
+            // are despawned together on OnOut.
             GameObject iconObject = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(ICON_OBJ_NAME, unitIcon_obj, m_slotObjects);
             // Indexes past the end of unit_list, and unit ids of 0, count as empty slots.
             if (i < userInfo.userinfo_data.unit_list.Length && userInfo.userinfo_data.unit_list[i] != 0)

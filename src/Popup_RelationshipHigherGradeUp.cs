@@ -298,10 +298,10 @@ public class Popup_RelationshipHigherGradeUp : GamePanel
         int level = intimacy_lv_data[favorite_lv.ToString()].grade;
         for(int i=1; i<=level; ++i)
         {
-            GameObject state_obj = PoolManager.Instance.SpawnInList(ADD_STATE_OBJ, add_state_obj, m_Add_State_Obj);
-            Utility.GetComponent<Text>(state_obj,"Name_Text").text = add_type[i-1];
-            Utility.GetComponent<Text>(state_obj,"Number_Text").text = "+" + add_type_value[i-1];
-            state_obj.SetActive(true);
+            GameObject addState_obj = PoolManager.Instance.SpawnInList(ADD_STATE_OBJ, add_state_obj, m_Add_State_Obj);
+            Utility.GetComponent<Text>(addState_obj,"Name_Text").text = add_type[i-1];
+            Utility.GetComponent<Text>(addState_obj,"Number_Text").text = "+" + add_type_value[i-1];
+            addState_obj.SetActive(true);
         }
 
         Utility.GetComponent<Image>(relationIcon_obj,"Image").sprite = SpriteManager.Instance.LoadSprite(relation_bg);
@@ -330,11 +330,11 @@ public class Popup_RelationshipHigherGradeUp : GamePanel
         char_word       = char_word_arr[random_num];
     }
     
-    private void Show_Message(string voice_field, string word_field)
+    private void Show_Message(string voiceKey, string wordKey)
     {
-        AudioManager.Instance.PlayVoice(voice_field);
+        AudioManager.Instance.PlayVoice(voiceKey);
 
-        Utility.GetComponent<Text>(talk_obj,"Talk_Text").text = Localization.GetString(word_field);
+        Utility.GetComponent<Text>(talk_obj,"Talk_Text").text = Localization.GetString(wordKey);
 
         // This has its own sequence, so the 5s bubble also runs out on its own timing. It starts
         // hidden and at scale 0, grows in, stays, then shrinks away.

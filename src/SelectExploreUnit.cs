@@ -9,7 +9,7 @@ using ElneRo;
 /// </summary>
 public class SelectExploreUnit : ISelectUnitType {
     private SelectUnitView view;
-    private Material default_mat;
+    private Material gray_mat;
     private UnityAction<int, int[]> callback_action;
     private string[] outLine_colors = new string[] { "1F4C74FF", "6D2319FF", "000000FF" };
     private int[] defaultParty = new int[5];
@@ -21,7 +21,7 @@ public class SelectExploreUnit : ISelectUnitType {
     /// </summary>
     public SelectExploreUnit(SelectUnitView _view, params object[] _data) {
         view = _view;
-        default_mat = Resources.Load("Materials/Gray") as Material;
+        gray_mat = Resources.Load("Materials/Gray") as Material;
         Array.Copy((int[])_data[1], defaultParty, 5);
         Array.Copy(defaultParty, partyList, 5);
         callback_action = (UnityAction<int, int[]>)_data[3];
@@ -64,7 +64,7 @@ public class SelectExploreUnit : ISelectUnitType {
         bool isExploring = CheckIsExploring(_id);
 
         if (isExploring) {
-            view.UpdateOneSlotUI(_id, CONST.COMMON_BUTTON_BLUE_TYPE_TWO, Localization.GetString("034000018"), outLine_colors[2], "b4fc07", default_mat);
+            view.UpdateOneSlotUI(_id, CONST.COMMON_BUTTON_BLUE_TYPE_TWO, Localization.GetString("034000018"), outLine_colors[2], "b4fc07", gray_mat);
             view.UpdateOneSlotStatus(_id, "Use_Image", new Vector3(0.75f, 0.75f, 1f), false);
         }
         else if (isInParty) {
@@ -173,7 +173,7 @@ public class SelectExploreUnit : ISelectUnitType {
     }
 
     public override void Reset() {
-        default_mat = null;
+        gray_mat = null;
         callback_action = null;
         MonoBehaviourSingleton<GameManager>.Instance.onBack = null;
     }

@@ -180,7 +180,7 @@ public class SelectUnitView : MonoBehaviour
     public void CreateUnitList(bool isShowEffect, System.Action<string> _btnAction = null)
     {
         // Master data loaded here is recorded in resetList so Reset can release it.
-        Dictionary<string, MasterClass.Character_Data> masterData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Character_Data>>(MasterData.character_data, resetList);
+        MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Character_Data>>(MasterData.character_data, resetList);
 
         unitOneSlot_class.OnDestroy();
         // tempIndex is shared by every closure, so each callback reads it when it runs, not when

@@ -47,8 +47,8 @@ public class SixStarInfoView : MonoBehaviour
         char_rarity_skill_list = DataManager.Instance.GetCharRaritySkillList(unit_id);
         // From star 5 on, 5 is added to the count from GetUnitStarCount, so nowStarLv is expressed
         // in the same offset scheme as the page titles.
-        int temp = (_starLv >= 5) ? 5 : 0;
-        nowStarLv = DataManager.Instance.GetUnitStarCount(_starLv) + temp;
+        int starOffset = (_starLv >= 5) ? 5 : 0;
+        nowStarLv = DataManager.Instance.GetUnitStarCount(_starLv) + starOffset;
 
         for (int page = 0; page < 5; ++page)
         {

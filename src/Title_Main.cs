@@ -349,11 +349,10 @@ public class Title_Main : GamePanel
     /// </summary>
     private object[] Conversion(double size)
     {
-        var b = size / 1000000 > 1;
-        size = b ? size / 1000000 : size / 1000;
-        var unit = b ? " MB" : " KB";
-        object[] array = { size, unit, b };
-        return array;
+        var isMegabytes = size / 1000000 > 1;
+        size = isMegabytes ? size / 1000000 : size / 1000;
+        var unit = isMegabytes ? " MB" : " KB";
+        return new object[] { size, unit, isMegabytes };
     }
 
     private void CheckTableSize()
@@ -468,14 +467,14 @@ public class Title_Main : GamePanel
     {
         loading_Text.gameObject.SetActive(false);
         assetLoading_Text.text = Localization.GetString("015000090");
-        double totalSize = m_TableSize;
+        double tableSize = m_TableSize;
         m_CurrentProgress = 0;
         // The confirm dialog appears only when something needs downloading. Otherwise loading
         // continues straight away.
-        if (m_AssetSize > 0 || totalSize > 0)
+        if (m_AssetSize > 0 || tableSize > 0)
         {
             var title = Localization.GetString("016000012");
-            var c = Conversion((m_AssetSize + totalSize));
+            var c = Conversion(m_AssetSize + tableSize);
             var newSize = (double)c[0];
             var content = Localization.GetString("015000089", newSize.ToString("N2") + (string)c[1]);
             UnityAction ok = delegate
@@ -549,9 +548,9 @@ public class Title_Main : GamePanel
         loading_Obj.SetActive(false);
         info_Obj.SetActive(true);
         string targetServer = string.Empty;
-        foreach (string temp in MonoBehaviourSingleton<GameAPI>.Instance.GetServer_List().server_last_login.Keys)
+        foreach (string lastLoginServer in MonoBehaviourSingleton<GameAPI>.Instance.GetServer_List().server_last_login.Keys)
         {
-            targetServer = temp;
+            targetServer = lastLoginServer;
             break;
         }
         // If there is no last-login server, the first entry in the server list is used. This
@@ -596,9 +595,9 @@ public class Title_Main : GamePanel
             // The default timestamp is far in the past, so the news panel shows on the first
             // launch. After that it shows only once a whole day has passed since it last appeared.
             long lastTime = ObscuredPrefs.GetLong("newsTime", 1500000000L);
-            System.DateTime lastTimeString = lastTime.ReturnTimestamp();
-            TimeSpan p = System.DateTime.Now - lastTimeString;
-            if (p.Days >= 1)
+            System.DateTime lastNewsTime = lastTime.ReturnTimestamp();
+            TimeSpan elapsed = System.DateTime.Now - lastNewsTime;
+            if (elapsed.Days >= 1)
             {
                 news = true;
                 lastTime = System.DateTime.Now.GetTimestamp();
