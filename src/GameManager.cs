@@ -273,7 +273,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 	public bool IsMasterUpdate(MasterType type)
 	{
 		// A type never set counts as not updated.
-		return (bool)(m_MasterUpdateDict.ContainsKey(type) && m_MasterUpdateDict[type] == true);
+		return m_MasterUpdateDict.ContainsKey(type) && m_MasterUpdateDict[type] == true;
 	}
 
 	public void SetIsMasterUpdate(MasterType type, bool isUpdate)
@@ -746,12 +746,12 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 		{
 			// Seconds left until the next stamina point. A value of zero or less means the point
 			// is due now, so the else branch grants it.
-			int t1 = apPlayer.user_data.ap_surplus_timestamp - (int)Utility.GetUtcTimestamp();
-			float t = 0f;
+			int secondsLeft = apPlayer.user_data.ap_surplus_timestamp - (int)Utility.GetUtcTimestamp();
+			float countdown = 0f;
 
-			if (t1 > 0)
+			if (secondsLeft > 0)
 			{
-				t = t1;
+				countdown = secondsLeft;
 			}
 			else
 			{
@@ -771,12 +771,12 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 				}
 			}
 
-			if (t > 0)
+			if (countdown > 0)
 			{
-				// Example: t = 125 shows as "02:05". Minutes are not capped at 59, so 3725 seconds
+				// Example: countdown = 125 shows as "02:05". Minutes are not capped at 59, so 3725 seconds
 				// shows as "62:05".
-				int timeMin = (int)(t / 60);
-				int timeSec = (int)(t % 60);
+				int timeMin = (int)(countdown / 60);
+				int timeSec = (int)(countdown % 60);
 
 				if (onStamina != null)
 				{
@@ -792,8 +792,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
     /// </summary>
     private void CheckRefreshNotification(string jsonStr)
 	{
-		Dictionary<string, object> dict = new Dictionary<string, object>();
-		dict = (Dictionary<string, object>)Json.Deserialize(jsonStr);
+		Dictionary<string, object> dict = (Dictionary<string, object>)Json.Deserialize(jsonStr);
 
 		if (!dict.ContainsKey(CONST.Refresh_Notification_Key))
 		{
@@ -807,8 +806,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 		if (refreshNotificationDict.ContainsKey(CONST.Refresh_Notification_Key_Currency))
 		{
 			APIClass.Player_Me.User_Data apUserData = GameAPI.Instance.GetPlayer_Me().user_data;
-			Dictionary<string, object> currencyDict = new Dictionary<string, object>();
-			currencyDict = (Dictionary<string, object>)refreshNotificationDict[CONST.Refresh_Notification_Key_Currency];
+			Dictionary<string, object> currencyDict = (Dictionary<string, object>)refreshNotificationDict[CONST.Refresh_Notification_Key_Currency];
 
 			// Only currencies present in the push are touched. The dictionary key is the
 			// currency's enum number as a string.
@@ -995,7 +993,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 							for (int j = 0; j < loot[i].Length; j++)
 							{
 								// Only rewards of type 2 are added to the local inventory here.
-								if (loot[i][j].reward_type == 2) //ITEM type == 2
+								if (loot[i][j].reward_type == (int)ENUM.ItemOneSlotType.Item) //ITEM type == 2
 								{
 									DataManager.Instance.AddPlayerItem(loot[i][j].reward_id, loot[i][j].quantity);
 								}
@@ -1144,11 +1142,11 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 
 	public string GetCharAttributeStr(object type)
 	{
-		string ss = "0360000";
+		string keyPrefix = "0360000";
 		// The type is zero-padded to two digits. Example: 3 gives the key "036000003".
 		string valueStr = Utility.LoadInt(type, 0).ToString("00");
 
-		return Localization.GetString(ss + valueStr);
+		return Localization.GetString(keyPrefix + valueStr);
 	}
 	
 	public CLASS.TimeLeftInfo CheckTimeLeft(double endTime, bool isUnixTimestamp = false)
@@ -1238,9 +1236,9 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 	{
 		// Ban words are read from 641 localization keys, "022000001" to "022000641". Only a
 		// whole-string, case-insensitive match is rejected, not a ban word inside longer text.
-		int num = 642;
+		int banWordEnd = 642;
 
-		for (int i = 1; i < num; ++i)
+		for (int i = 1; i < banWordEnd; ++i)
 		{ 
 			string banWord = Localization.GetString("022" + string.Format("{0:000000}", i));
 
@@ -1529,7 +1527,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 		string stageTypeStr = string.Empty;
 		string messageStr = string.Empty;
 		string onceMesageStr = string.Empty;
-		bool isFinished;
+		bool isUncleared;
 		Dictionary<string, MasterClass.Stage_Data> dictStage = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Stage_Data>>(ENUM.MasterData.stage_data);
 		MasterClass.Stage_Data thisStage = dictStage[stageKey];
 
@@ -1537,7 +1535,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 		{
 			foreach (string key in thisStage.conditions.stage_clear)
 			{
-				isFinished = true;
+				isUncleared = true;
 				string stageTypeKey = dictStage[key].type.ToString();
 
 				if (IsEventStage(stageKey))
@@ -1546,7 +1544,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 						&& GameAPI.Instance.GetPlayer_Event_Stage().stage_data[stageTypeKey].stage.ContainsKey(key)
 						&& GameAPI.Instance.GetPlayer_Event_Stage().stage_data[stageTypeKey].stage[key].is_finished)
 					{
-						isFinished = false;
+						isUncleared = false;
 					}
 				}
 				else
@@ -1555,19 +1553,19 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 						&& GameAPI.Instance.GetPlayer_Stage().stage_data[stageTypeKey].stage.ContainsKey(key)
 						&& GameAPI.Instance.GetPlayer_Stage().stage_data[stageTypeKey].stage[key].is_finished)
 					{
-						isFinished = false;
+						isUncleared = false;
 					}
 				}
 
-				if (isFinished)
+				if (isUncleared)
 				{
-					MasterClass.Stage_Data ss = dictStage[key];
+					MasterClass.Stage_Data requiredStage = dictStage[key];
 
-					if (ss.type == 1)
+					if (requiredStage.type == (int)ENUM.AreaType.Normal)
 					{
 						stageTypeStr = Localization.GetString("010000047");
 					}
-					else if (ss.type == 2)
+					else if (requiredStage.type == (int)ENUM.AreaType.Elite)
 					{
 						stageTypeStr = Localization.GetString("010000048");
 					}
@@ -1576,7 +1574,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 						stageTypeStr = string.Empty;
 					}
 					
-					onceMesageStr = string.Format(Localization.GetString("010000069"), stageTypeStr, Localization.GetString(ss.sub_title), Localization.GetString(ss.name));
+					onceMesageStr = string.Format(Localization.GetString("010000069"), stageTypeStr, Localization.GetString(requiredStage.sub_title), Localization.GetString(requiredStage.name));
 					messageStr = (messageStr == string.Empty) ? onceMesageStr : messageStr + "\n" + onceMesageStr;
 				}
 			}
@@ -2006,7 +2004,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 
 	public bool PlayerHaveItemCouldUse()
     {
-		bool flag = false;
+		bool hasUsableItem = false;
 
 		if (GameAPI.Instance.GetPlayer_Item() != null && GameAPI.Instance.GetPlayer_Item().item_data.Count > 0)
         {
@@ -2015,13 +2013,13 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
             {
 				if (dictItem[key].abandon == 3)
 				{
-					flag = true;
+					hasUsableItem = true;
 					break;
 				}
 			}
 		}
 
-		return flag;
+		return hasUsableItem;
     }
 
 	public float GetAttributeValue(float default_value, int lv, int quality_lv)
@@ -2129,7 +2127,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 						}
 						else
 						{
-							GameAPI.Instance.Player_Shop_Info(new int[] { 6 }, (isSuccess, errorCode, userData) =>
+							GameAPI.Instance.Player_Shop_Info(new int[] { (int)ENUM.SHOP_STORE_TYPE.Travel }, (isSuccess, errorCode, userData) =>
 							{
 								if (isSuccess)
 								{
@@ -2253,19 +2251,19 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 			case ENUM.BUTTON_GOTO_TYPE.EVENT_STAGE:
 				middleEvent = delegate
 				{
-					var endTime = false;
+					var hasOpenArea = false;
 					foreach (string areaId in GameAPI.Instance.GetPlayer_Event_Stage().stage_data.Keys)
 					{
 						// The event stage choice opens if any area is still open by the device
 						// clock.
 						if (Utility.GetTimestamp(DateTime.Now) <= GameAPI.Instance.GetPlayer_Event_Stage().stage_data[areaId].end_at)
 						{
-							endTime = true;
+							hasOpenArea = true;
 							break;
 						}
 					}
 
-					if (endTime)
+					if (hasOpenArea)
 					{
 						PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.ChoiceEventStage);
 					}
@@ -2545,7 +2543,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 
 	public bool EndlessAbyssHouseHasRedPoint()
     {
-		bool flag = false;
+		bool hasRedPoint = false;
 
 		Dictionary<string, MasterClass.UI_Activate_Data> mAct = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.UI_Activate_Data>>(ENUM.MasterData.ui_activate_data);
 		int userLv = GameAPI.Instance.GetPlayer_Me().user_data.level;
@@ -2562,16 +2560,16 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 				// house was never visited.
 				if ((int)Utility.GetTimestamp(DateTime.Now) - lastTimeClickDailyStage > 21600)
 				{
-					flag = true;
+					hasRedPoint = true;
 				}
 			}
             else
             {
-				flag = true;
+				hasRedPoint = true;
 			}
         }
 
-		return flag;
+		return hasRedPoint;
 	}
 
 	public void SetLastTimeInDailyStage()

@@ -463,12 +463,12 @@ public class GameAPI : MonoBehaviourSingleton<GameAPI>
 
 	public void Server_List(OnCallback callback = null, bool showError = false, object userData = null)
 	{
-		Request("Server_List", Params(), typeof(APIClass.Server_List), callback, showError, userData);
+		Request(SERVER_LIST_METHOD, Params(), typeof(APIClass.Server_List), callback, showError, userData);
 	}
 
 	public APIClass.Server_List GetServer_List()
 	{
-		return GetResult<APIClass.Server_List>("Server_List");
+		return GetResult<APIClass.Server_List>(SERVER_LIST_METHOD);
 	}
 
 	public void Ab_Version(OnCallback callback = null, bool showError = false, object userData = null)

@@ -1,7 +1,7 @@
 namespace ENUM
 {
 	/// <summary>
-	/// Move types of GameManager.MoveByTypeAndValue, numbered as its comment lists them (1 stages,
+	/// Move types of GameManager.MoveByTypeAndValue (1 stages,
 	/// 2 shop, 3 gacha, 4 challenges, 6 item event stages, 7 events, 8 elf world, 9 partner,
 	/// 14 buy gold, 15 buy stamina, 16 mail, 23 light spirit).
 	/// </summary>

@@ -113,7 +113,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
 	{
 		yield return null;
 		GameObject prefab = Resources.Load<GameObject>(path);
-		GameObject effect = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(path);
+		GameObject effect = prefab != null ? Instantiate(prefab) : new GameObject(path);
 		effect.name = path.Substring(path.LastIndexOf('/') + 1);
 		if (onLoaded != null)
 		{

@@ -36,7 +36,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 		Stat_Data stats = new Stat_Data();
 		if (unit != null)
 		{
-			stats.power = Utility.LoadInt(unit.power);
+			stats.power = unit.power;
 		}
 		return stats;
 	}
@@ -71,6 +71,6 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 		{
 			return 0f;
 		}
-		return Utility.LoadFloat(effect.skill_cd);
+		return effect.skill_cd;
 	}
 }

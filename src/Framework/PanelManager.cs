@@ -399,7 +399,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 	private GamePanel Load(string path, string name)
 	{
 		GameObject prefab = Resources.Load<GameObject>(path);
-		GameObject obj = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(name);
+		GameObject obj = prefab != null ? Instantiate(prefab) : new GameObject(name);
 		obj.name = name;
 		obj.SetActive(false);
 		GamePanel panel = obj.GetComponent<GamePanel>();
@@ -566,10 +566,9 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 		AddText(msg.obj, "Message_Text", msg.text);
 		foreach (MessageButton button in msg.buttons)
 		{
-			MessageButton b = button;
-			GameObject buttonObj = new GameObject(b.name);
+			GameObject buttonObj = new GameObject(button.name);
 			buttonObj.transform.SetParent(msg.obj.transform);
-			AddText(buttonObj, "Text", b.label);
+			AddText(buttonObj, "Text", button.label);
 			EventListener.Get(buttonObj).onClick = (go) =>
 			{
 				if (m_Message != msg)
@@ -577,13 +576,13 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 					return;
 				}
 				AudioManager.Instance.PlayEffect(CONST.SE_Common);
-				if (!b.keep)
+				if (!button.keep)
 				{
 					CloseMessage();
 				}
-				if (b.action != null)
+				if (button.action != null)
 				{
-					b.action();
+					button.action();
 				}
 				if (m_Message == null)
 				{

@@ -35,7 +35,7 @@ public class PoolManager : MonoBehaviourSingleton<PoolManager>
 				return reused;
 			}
 		}
-		GameObject obj = (GameObject)Instantiate(prefab);
+		GameObject obj = Instantiate(prefab);
 		obj.name = prefab.name;
 		obj.SetActive(false);
 		return obj;

@@ -372,7 +372,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 		{
 			if (id != 0 && playerUnit.unit_data.ContainsKey(id.ToString()))
 			{
-				power += Convert.ToInt32(playerUnit.unit_data[id.ToString()].power);
+				power += playerUnit.unit_data[id.ToString()].power;
 			}
 		}
 		return power;

@@ -11,7 +11,7 @@ public class Menu : MonoBehaviour
 	{
 		GameManager manager = MonoBehaviourSingleton<GameManager>.Instance;
 		ENUM.GamePanelType type = manager.TargetPanelType;
-		if (type == default(ENUM.GamePanelType) || type == ENUM.GamePanelType.Title || type == ENUM.GamePanelType.Loading)
+		if (type == ENUM.GamePanelType.Title || type == ENUM.GamePanelType.Loading)
 		{
 			type = ENUM.GamePanelType.GameLobby;
 		}
