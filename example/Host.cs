@@ -18,7 +18,6 @@ namespace Example
     {
         private const float SETTLE_MAX_SECONDS = 30f;
         private const float SETTLE_STEP_SECONDS = 0.5f;
-        private const string CALLBACK_PENDING = "pending";
 
         private static int m_LogCursor;
 
@@ -251,7 +250,7 @@ namespace Example
             }
             else if (!popOnly && Enum.TryParse(name, false, out gameType) && Enum.IsDefined(typeof(ENUM.GamePanelType), gameType))
             {
-                ENUM.PanelType part = ENUM.PanelType.Main;
+                ENUM.PanelType part;
                 if (args.Count > 0 && Enum.TryParse(args[0], false, out part) && Enum.IsDefined(typeof(ENUM.PanelType), part)) args.RemoveAt(0);
                 else part = ENUM.PanelType.Main;
                 if (args.Count > 0) PanelManager.Instance.SetPanelInfo(gameType, part, ToInfo(args));
@@ -367,8 +366,8 @@ namespace Example
             if (IsQuoted(token)) return JsonConvert.DeserializeObject<string>(token);
             int number;
             if (int.TryParse(token, NumberStyles.Integer, CultureInfo.InvariantCulture, out number)) return number;
-            bool flag;
-            if (bool.TryParse(token, out flag)) return flag;
+            bool boolean;
+            if (bool.TryParse(token, out boolean)) return boolean;
             if (token.Contains(",") && token.Split(',').All(p => int.TryParse(p.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out number)))
             {
                 return token.Split(',').Select(p => int.Parse(p.Trim(), CultureInfo.InvariantCulture)).ToArray();

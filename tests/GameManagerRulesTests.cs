@@ -15,7 +15,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// GameManager's jobs 10-17 (rewards, text checks, stage entry, unlocks, go-to links, formulas,
+    /// GameManager's rules (rewards, text checks, stage entry, unlocks, go-to links, formulas,
     /// save file, server calls with local state), driven as their callers drive them.
     /// </summary>
     public class GameManagerRulesTests
@@ -278,8 +278,8 @@ namespace Game.Tests
             Assert.True(swept);
             var loot = GameAPI.Instance.GetPlayer_Stage_Sweep().stage_loot.SelectMany(l => l).ToList();
             Assert.Equal(4, loot.Count);
-            Assert.Equal(gold + loot.Where(l => l.reward_type == 1).Sum(l => l.quantity), TestGame.Me.gold);
-            foreach (var item in loot.Where(l => l.reward_type == 2).GroupBy(l => l.reward_id))
+            Assert.Equal(gold + loot.Where(l => l.reward_type == (int)ENUM.ItemOneSlotType.Currency).Sum(l => l.quantity), TestGame.Me.gold);
+            foreach (var item in loot.Where(l => l.reward_type == (int)ENUM.ItemOneSlotType.Item).GroupBy(l => l.reward_id))
             {
                 int had;
                 before.TryGetValue(item.Key, out had);

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using DG.Tweening;
 using ElneRo;
 using UnityEngine;

@@ -143,7 +143,7 @@ namespace Game.Tests
         public void EnemySlot_ShowsLevelAndTheHeadOnceLoaded_ResetClearsIt()
         {
             TestGame.ToLobby();
-            SimpleEnemy enemy = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("SimpleEnemy"))).GetComponent<SimpleEnemy>();
+            SimpleEnemy enemy = Object.Instantiate(Resources.Load<GameObject>("SimpleEnemy")).GetComponent<SimpleEnemy>();
             enemy.SetEnemyInfo("1004", 12);
             Assert.Equal("Lv.12", enemy.lv_Text.text);
             Assert.False(enemy.characterHead_RawImage.gameObject.activeSelf);

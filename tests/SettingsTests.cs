@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using CodeStage.AntiCheat.ObscuredTypes;
 using ElneRo;
 using Example;
 using UnityEngine;
@@ -114,7 +113,7 @@ namespace Game.Tests
             Assert.Equal("Text=\"041000007\"", TestGame.Shown("CommonMessage/Message_Text"));
             Assert.Equal(quartz + 100, GameAPI.Instance.GetPlayer_Me().user_data.quartz);
             TestGame.Run("click CommonMessage/Confirm_Btn", "type Popup_Setting/exchangeCode_obj/code_input NOPE", "click Popup_Setting/exchangeCode_obj/change_btn");
-            Assert.Equal("Text=\"" + string.Format(ElneRo.Localization.GetString("040000008"), 901) + "\"", TestGame.Shown("CommonMessage/Message_Text"));
+            Assert.Equal("Text=\"" + string.Format(ElneRo.Localization.GetString("040000008"), GameServer.Game.CODE_INVALID) + "\"", TestGame.Shown("CommonMessage/Message_Text"));
             Assert.Equal("Text=\"" + ElneRo.Localization.GetString("016000012") + "\"", TestGame.Shown("CommonMessage/Title_Text"));
             TestGame.Run("click CommonMessage/Confirm_Btn");           // closing does not send the refused code again
             Assert.Null(TestGame.Shown("CommonMessage/Message_Text"));

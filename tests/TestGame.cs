@@ -83,7 +83,7 @@ namespace Game.Tests
         /// <summary>A live instance of the prefab holding the script T, named name.</summary>
         public static T Spawn<T>(string name) where T : Component
         {
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
+            GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
             go.name = name;
             return go.GetComponent<T>();
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using CodeStage.AntiCheat.ObscuredTypes;
 using ElneRo;
 using Example;

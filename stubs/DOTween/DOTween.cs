@@ -20,7 +20,7 @@ namespace DG.Tweening
     /// </summary>
     public static class DOTween
     {
-        private static readonly List<Tween> m_Active = new List<Tween>();
+        private static readonly List<Tween> s_Tweens = new List<Tween>();
 
         public static Sequence Sequence()
         {
@@ -38,13 +38,13 @@ namespace DG.Tweening
         public static int KillAll(bool complete = false)
         {
             int count = 0;
-            foreach (Tween t in m_Active.ToArray())
+            foreach (Tween t in s_Tweens.ToArray())
             {
                 if (!t.m_Active || t.m_Nested) continue;
                 t.Kill(complete);
                 count++;
             }
-            m_Active.Clear();
+            s_Tweens.Clear();
             return count;
         }
 
@@ -55,23 +55,23 @@ namespace DG.Tweening
             EngineHost.FrameTick += Tick;
             EngineHost.Resetting -= OnResetting;
             EngineHost.Resetting += OnResetting;
-            m_Active.Add(t);
+            s_Tweens.Add(t);
             return t;
         }
 
         private static void Tick(float dt)
         {
-            foreach (Tween t in m_Active.ToArray())
+            foreach (Tween t in s_Tweens.ToArray())
             {
                 if (t.m_Active && !t.m_Nested && t.m_Playing) t.Advance(dt, true);
             }
-            m_Active.RemoveAll(t => !t.m_Active || t.m_Nested);
+            s_Tweens.RemoveAll(t => !t.m_Active || t.m_Nested);
         }
 
         private static void OnResetting()
         {
-            foreach (Tween t in m_Active) t.m_Active = false;
-            m_Active.Clear();
+            foreach (Tween t in s_Tweens) t.m_Active = false;
+            s_Tweens.Clear();
         }
 
         internal static float Lerp(float a, float b, float f) { return a + (b - a) * f; }
@@ -117,7 +117,6 @@ namespace DG.Tweening
         internal bool m_Active = true;
         internal bool m_Playing = true;
         internal bool m_Nested;
-        internal bool m_Complete;
         internal int m_CompletedLoops;
         /// <summary>Time inside the current cycle.</summary>
         internal float m_Position;
@@ -152,7 +151,6 @@ namespace DG.Tweening
                 m_CompletedLoops++;
                 if (m_Loops >= 0 && m_CompletedLoops >= m_Loops)
                 {
-                    m_Complete = true;
                     DoKill();
                     return;
                 }

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 /// <summary>
-/// JSON text to plain .NET values and back, the way MiniJSON hands them out.
+/// JSON text to plain .NET values, the way MiniJSON hands them out.
 /// </summary>
 public static class Json
 {
@@ -55,7 +55,7 @@ public static class Json
                 return list;
             case JTokenType.Integer:
                 object v = ((JValue)token).Value;
-                return v is long ? v : (object)ToDouble(token);
+                return v is long ? v : ToDouble(token);
             case JTokenType.Float: return ToDouble(token);
             case JTokenType.String: return token.Value<string>();
             case JTokenType.Boolean: return token.Value<bool>();

@@ -3,7 +3,7 @@ using System.Collections;
 using Newtonsoft.Json.Linq;
 
 /// <summary>
-/// JSON text to non-generic collections (objects as Hashtable, arrays as ArrayList, every number as double) and back.
+/// JSON text to non-generic collections (objects as Hashtable, arrays as ArrayList, every number as double).
 /// </summary>
 public class MiniJSON
 {

@@ -39,7 +39,7 @@ namespace UnityEngine.UI.Extensions
             ChangePage(m_Page + 1);
         }
 
-        public void PrevScreen()
+        public void PreviousScreen()
         {
             ChangePage(m_Page - 1);
         }
@@ -81,7 +81,7 @@ namespace UnityEngine.UI.Extensions
         public void OnEndDrag(PointerEventData eventData)
         {
             if (m_Drag <= -fastSwipeThreshold) NextScreen();
-            else if (m_Drag >= fastSwipeThreshold) PrevScreen();
+            else if (m_Drag >= fastSwipeThreshold) PreviousScreen();
             m_Drag = 0f;
         }
 

@@ -18,12 +18,7 @@ namespace UnityEngine.UI
         public string text
         {
             get { return m_Text; }
-            set
-            {
-                string newText = value ?? "";
-                if (newText == m_Text) return;
-                m_Text = newText;
-            }
+            set { m_Text = value ?? ""; }
         }
         protected internal override string ShownValue { get { return m_Text; } }
     }
@@ -91,11 +86,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return m_IsOn; }
-            set
-            {
-                if (value == m_IsOn) return;
-                m_IsOn = value;
-            }
+            set { m_IsOn = value; }
         }
 
         public void OnPointerClick(PointerEventData eventData) { isOn = !m_IsOn; }

@@ -141,7 +141,7 @@ namespace UnityEngine
             {
                 GameObject prefab = new GameObject(name, true);
                 prefab.m_Placeholder = true;
-                asset = type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
+                asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
             }
             else if (type == typeof(Material)) asset = new Material(name);
             else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(0, 0) { name = name };

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's script lifecycle: Awake/OnEnable/OnDisable/OnDestroy on activation and destruction, Start and Update each frame.
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine

@@ -9,9 +9,7 @@ namespace UnityEngine
         internal static double s_Time;
         internal static double s_UnscaledTime;
         private static float s_DeltaTime;
-        private static float s_UnscaledDeltaTime;
         private static int s_FrameCount;
-        private static float s_TimeScale = 1f;
 
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return s_DeltaTime; } }
@@ -20,8 +18,7 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             s_FrameCount++;
-            s_UnscaledDeltaTime = dt;
-            s_DeltaTime = dt * s_TimeScale;
+            s_DeltaTime = dt;
             s_UnscaledTime += dt;
             s_Time += s_DeltaTime;
         }
@@ -29,9 +26,8 @@ namespace UnityEngine
         internal static void ResetAll()
         {
             s_Time = s_UnscaledTime = 0;
-            s_DeltaTime = s_UnscaledDeltaTime = 0f;
+            s_DeltaTime = 0f;
             s_FrameCount = 0;
-            s_TimeScale = 1f;
         }
     }
 

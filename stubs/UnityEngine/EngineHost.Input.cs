@@ -44,7 +44,7 @@ namespace UnityEngine
             data.dragging = false;
         }
 
-        /// <summary>Types text into go's InputField: the text is set (onValueChanged) and editing ends (onEndEdit).</summary>
+        /// <summary>Types text into go's InputField: the text is set and editing ends (onEndEdit).</summary>
         public static void Type(GameObject go, string text)
         {
             if (go == null || !go.activeInHierarchy) return;
