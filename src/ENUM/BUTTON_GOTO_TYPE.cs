@@ -1,9 +1,9 @@
 namespace ENUM
 {
 	/// <summary>
-	/// Move types of GameManager.MoveByTypeAndValue (1 stages,
-	/// 2 shop, 3 gacha, 4 challenges, 6 item event stages, 7 events, 8 elf world, 9 partner,
-	/// 14 buy gold, 15 buy stamina, 16 mail, 23 light spirit).
+	/// Move types of GameManager.MoveByTypeAndValue (1 stages, 2 shop, 3 gacha, 4 challenges,
+	/// 6 item event stages, 7 events, 8 elf world, 9 partner, 14 buy gold, 15 buy stamina, 16 mail,
+	/// 23 light spirit).
 	/// </summary>
 	public enum BUTTON_GOTO_TYPE
 	{

@@ -109,17 +109,17 @@ namespace UnityEngine
         /// <summary>Runs frames until seconds of (unscaled) time have passed.</summary>
         public static void Run(float seconds)
         {
-            double end = Time.s_UnscaledTime + seconds - 1e-6;
-            while (Time.s_UnscaledTime < end) Frame();
+            double end = Time.s_Time + seconds - 1e-6;
+            while (Time.s_Time < end) Frame();
         }
 
         /// <summary>Runs frames until done() is true (checked before each frame) or maxSeconds passed; returns done().</summary>
         public static bool RunUntil(Func<bool> done, float maxSeconds)
         {
-            double end = Time.s_UnscaledTime + maxSeconds - 1e-6;
+            double end = Time.s_Time + maxSeconds - 1e-6;
             while (!done())
             {
-                if (Time.s_UnscaledTime >= end) return false;
+                if (Time.s_Time >= end) return false;
                 Frame();
             }
             return true;

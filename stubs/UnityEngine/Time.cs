@@ -7,7 +7,6 @@ namespace UnityEngine
     public static class Time
     {
         internal static double s_Time;
-        internal static double s_UnscaledTime;
         private static float s_DeltaTime;
         private static int s_FrameCount;
 
@@ -19,13 +18,12 @@ namespace UnityEngine
         {
             s_FrameCount++;
             s_DeltaTime = dt;
-            s_UnscaledTime += dt;
             s_Time += s_DeltaTime;
         }
 
         internal static void ResetAll()
         {
-            s_Time = s_UnscaledTime = 0;
+            s_Time = 0;
             s_DeltaTime = 0f;
             s_FrameCount = 0;
         }
